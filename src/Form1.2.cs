@@ -804,6 +804,85 @@ namespace vspainter
             }
         }
 
+        /// <summary>
+        /// Lightning raises every channel of the patch that Blur writes, along the segment.
+        /// </summary>
+        void Lightning(int startx, int starty, int endx, int endy, int color)
+        {
+            ShiftChannels(startx, starty, endx, endy, 1);
+        }
+
+        /// <summary>
+        /// Darkness lowers every channel of the patch that Blur writes, along the segment.
+        /// </summary>
+        void Darkness(int startx, int starty, int endx, int endy, int color)
+        {
+            ShiftChannels(startx, starty, endx, endy, -1);
+        }
+
+        /// <summary>
+        /// Walks the segment as Blur does and moves each channel of the patch by a fixed step in
+        /// the sign's direction (4 of 31 for red and blue, 8 of 63 for green), clamped. Mask lets
+        /// each pixel change once until the brush clears it at the start of a stroke.
+        /// </summary>
+        void ShiftChannels(int startx, int starty, int endx, int endy, int sign)
+        {
+            int steps;
+            int dx, dy;
+            int m1 = 0;
+            int m2 = 0;
+            int pk1, pk2;
+            int xi = 8;
+            if ((startx < -64) || (starty < -64) || (startx > 240) || (starty > 320) || (jumper != 0))
+            {
+                return;
+            }
+            dx = endx - startx;
+            dy = endy - starty;
+            if (dx > 0) { pk1 = 1; } else if (dx == 0) { pk1 = 0; } else { pk1 = -1; }
+            if (dy > 0) { pk2 = 1; } else if (dy == 0) { pk2 = 0; } else { pk2 = -1; }
+            dx = Math.Abs(dx);
+            dy = Math.Abs(dy);
+            steps = Math.Max(dx, dy);
+            int zdv = 0;
+            if (Zoom_Factor == 2) { zdv = 2; }
+            if (Zoom_Factor == 4) { zdv = 4; }
+            if (Zoom_Factor == 8) { zdv = 4; }
+            for (t = 1; t < (steps / brushd[1] + 1); t++)
+            {
+                for (int point23 = 1; point23 < (xi - 1 - zdv); point23++)
+                {
+                    for (int point34 = 1; point34 < (xi - 1 - zdv); point34++)
+                    {
+                        int sx = point23 + startx - xi / 2;
+                        int sy = point34 + starty - xi / 2;
+                        if ((sx < 0) || (sx > 239) || (sy < 0) || (sy > 319) || (Mask[15360 + sx + sy * 240] != 0))
+                        {
+                            continue;
+                        }
+                        int color = VsGraph.VsGetPixel(sx, sy);
+                        int r = Math.Min(Math.Max(color / 2048 + 4 * sign, 0), 31);
+                        int g = Math.Min(Math.Max((color % 2048) / 32 + 8 * sign, 0), 63);
+                        int b = Math.Min(Math.Max(color % 32 + 4 * sign, 0), 31);
+                        VsGraph.VsPutPixel(sx, sy, b + g * 32 + r * 2048);
+                        Mask[15360 + sx + sy * 240] = 1;
+                    }
+                }
+                m1 += dx;
+                m2 += dy;
+                if (m1 > steps)
+                {
+                    m1 = m1 - steps;
+                    startx += pk1;
+                }
+                if (m2 > steps)
+                {
+                    m2 = m2 - steps;
+                    starty += pk2;
+                }
+            }
+        }
+
         #endregion
 
         //////////////////////////////////////////////////

@@ -867,7 +867,7 @@ namespace vspainter
         {
             if (SaveChange == 1)
             {
-                VsGraph.VsSaveData(chm + npage, Data[0], (uint)153604);
+                VsGraph.VsSaveData(chm + npage, Data[0], 153604);
             }
         }
 

@@ -753,7 +753,9 @@ if (sfdm=="")
 		 	  	{
 				saveFileDialog1.Filter = "Fichiers JPEG (*.jpg)|*.jpg";
 		 	  	}
-		 	    if (saveFileDialog1.ShowDialog() == DialogResult.OK )
+		 	    DialogResult saved = saveFileDialog1.ShowDialog();
+		 	    this.Focus();
+		 	    if (saved == DialogResult.OK )
 				  {
 				  	PageChange(xnpage[CurrentPage]);	//save the current file
 					SavePage();							//save it
@@ -934,7 +936,9 @@ x1=149; y1=288-squared_y; x2=177; y2=300-squared_y;	//load jpeg
 				openFileDialog1.Filter = "Fichiers JPEG (*.jpg)|*.jpg";
 		 	  	}
 
-		 	    if (openFileDialog1.ShowDialog() == DialogResult.OK )
+		 	    DialogResult opened = openFileDialog1.ShowDialog();
+		 	    this.Focus();
+		 	    if (opened == DialogResult.OK )
 				  {
 				    // LoadRotation sets rotateJ to 0, 90, 180 or 270. Each angle picks which side
 				    // is limited to 240 when the JPEG is loaded. The screen is filled with white

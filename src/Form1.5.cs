@@ -445,9 +445,9 @@ void Check_Power()
 		this.WindowState = FormWindowState.Maximized;
 		this.FormBorderStyle = FormBorderStyle.None;
 
-		// CodeBase gives the program's folder. The trailing backslash lets data file names be
-		// appended directly.
-		string		fn = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
+		// Location gives the program's folder (CodeBase is a file:// URI here). The trailing
+		// backslash lets data file names be appended directly.
+		string		fn = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
 		fn=fn+"\\";
 		chm=fn;
 		VsGraph.VsLoadVsd(chm+"alldata.vsd");
@@ -457,6 +457,7 @@ void Check_Power()
 		if(soft_Loaded==0)
 		{
 		VsGraph.VsOpenDisplay(this,1,120);
+		this.Focus();
 		vbuf = VsGraph.GetBuffer();
 
 		notepad();

@@ -398,12 +398,24 @@ namespace vspainter
 				// exit already exixting
 				return;
 
-			System.Windows.Forms.Application.Run(new Form1());
+			// Form1_Load runs the whole program and ends it with Application.Exit. Mono then still
+			// shows the form it has disposed, which throws once the program is over.
+			try
+			{
+				System.Windows.Forms.Application.Run(new Form1());
+			}
+			catch (ObjectDisposedException)
+			{
+			}
 			
 		}
 
 		protected override void OnMouseMove(  System.Windows.Forms.MouseEventArgs e ) 
 		{
+			// A pen only moves while it touches the screen; a desktop mouse also hovers, and Mono
+			// sends a move after each release. Those moves are not strokes.
+			if (e.Button == MouseButtons.None)
+				return;
 			// The handlers only record the stylus state in fields; the drawing loop reads mx, my,
 			// mouseb, mousemove, mouseoff and mousedown later, so every handler must set all of
 			// them consistently.

@@ -15,6 +15,7 @@ namespace vspainter
         /// This is a class, so it is passed by reference and filled in place. Field order and types
         /// must match the native layout.
         /// </summary>
+        [StructLayout(LayoutKind.Sequential)]
         public class MEMORYSTATUS
         {
             public uint dwLength;

@@ -14,6 +14,7 @@ namespace vspainter
 
 		////////////////////////////////////////////////////////////
 
+		[StructLayout(LayoutKind.Sequential)]
 		private class PHONEMAKECALLINFO: IDisposable
 		{
 			private const uint PMCF_DEFAULT = 0x00000001;
@@ -48,8 +49,8 @@ namespace vspainter
 
 			public void Dispose()
 			{
-				if (pszDestAddress != IntPtr.Zero) Memory.LocalFree(pszDestAddress);
-				if (pszCalledParty != IntPtr.Zero) Memory.LocalFree(pszCalledParty);
+				if (pszDestAddress != IntPtr.Zero) VsGraphInt.LocalFree(pszDestAddress);
+				if (pszCalledParty != IntPtr.Zero) VsGraphInt.LocalFree(pszCalledParty);
 			}
 		}
 
@@ -101,6 +102,7 @@ namespace vspainter
 
 		////////////////////////////////////////////////////////////
 
+		[StructLayout(LayoutKind.Sequential)]
 		public class CALLLOGENTRY : IDisposable
 		{
 			public enum IOM          {MISSED = 0, INCOMING = 1, OUTGOING = 2}
@@ -135,10 +137,10 @@ namespace vspainter
 
 			public void Dispose()
 			{
-				if (pszNumber   != IntPtr.Zero) Memory.LocalFree(pszNumber);
-				if (pszName     != IntPtr.Zero) Memory.LocalFree(pszName);
-				if (pszNameType != IntPtr.Zero) Memory.LocalFree(pszNameType);
-				if (pszNote     != IntPtr.Zero) Memory.LocalFree(pszNote);
+				if (pszNumber   != IntPtr.Zero) VsGraphInt.LocalFree(pszNumber);
+				if (pszName     != IntPtr.Zero) VsGraphInt.LocalFree(pszName);
+				if (pszNameType != IntPtr.Zero) VsGraphInt.LocalFree(pszNameType);
+				if (pszNote     != IntPtr.Zero) VsGraphInt.LocalFree(pszNote);
 			}
 		}
 
@@ -199,7 +201,7 @@ namespace vspainter
 			if(s == null) return IntPtr.Zero;
 			int Size = s.Length;
 			uint localAllocSize = (uint)(2 * (1 + Size));
-			IntPtr hLocal = Memory.LocalAlloc(0, localAllocSize);
+			IntPtr hLocal = VsGraphInt.LocalAlloc(0, localAllocSize);
 			// A failed LocalAlloc throws rather than returning a null pointer.
 			if (hLocal == IntPtr.Zero) throw new OutOfMemoryException();
 			Marshal.Copy(s.ToCharArray(), 0, hLocal, s.Length);   // wstrcpy
