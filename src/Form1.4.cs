@@ -1350,6 +1350,7 @@ W3_Windows_jump=0;
 W4_Windows_jump=0;
 W5_Windows_jump=0;
 			Show_Zoom_Zone();//show the zoom zone in the back
+			Show_Axis_Zone(); Show_Stamp_Zone(); Show_Distorsion_Zone(); Show_Color_Zone(); Show_Palette_Zone();
  
  
  
@@ -2047,6 +2048,7 @@ mousedown=false;
 Affichage_Stylet();
 
 Show_Zoom();
+Show_Axis(); Show_Distorsion(); Show_W3(); Show_W4(); Show_W5();
 Show_Layers();
 if (!mouseb)
 {
