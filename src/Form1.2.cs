@@ -90,7 +90,7 @@ namespace vspainter
                     // This maps the stamp's screen offset into canvas space. It is divided by the
                     // zoom, then moved up and left by 5 so the sample is centred.
                     Stamp_MX3 = Zoom_XF + (Stamp_X + Stamp_MX2) / Zoom_Factor;
-                    Stamp_MY3 = Zoom_XF + (Stamp_Y + Stamp_MY2) / Zoom_Factor;
+                    Stamp_MY3 = Zoom_YF + (Stamp_Y + Stamp_MY2) / Zoom_Factor;
                     Stamp_MX3 -= 5;
                     Stamp_MY3 -= 5;
                     if (Stamp_MX3 < 0) { Stamp_MX3 = 0; }

@@ -585,24 +585,6 @@ if (!fullscreen_mode)
 		 		 		CurrentPage=99;
 		 		 		}
 		 		 	 }
-		 		 	// These later limits apply after the ones above. Any page above 10 drops to 3.
-		 		 	// Any page above 6 becomes -3, so in practice the page count stays under 7.
-		 		 	if (CurrentPage>10)
-		 		 	 {
-		 		 	 CurrentPage=3;
-		 		 	 }
-		 		 	if (TotalPage>10)
-		 		 	 {
-		 		 	 TotalPage=3;
-		 		 	 }
-		 		    if (CurrentPage>6)
-		 		 	 {
-		 		 	 CurrentPage=-3;
-		 		 	 }
-		 		 	if (TotalPage>6)
-		 		 	 {
-		 		 	 TotalPage=-3;
-		 		 	 }
 		 		 	
 		 		 	PageLoad();
 		 		 	}
@@ -962,7 +944,7 @@ x1=149; y1=288-squared_y; x2=177; y2=300-squared_y;	//load jpeg
 				  	}
 				    if (rotateJ==270)
 				  	{
-				  	Savej[1]=VsGraph.VsLoadJpeg(openFileDialog1.FileName,0,-1,-240,rotateJ);
+				  	Savej[1]=VsGraph.VsLoadJpeg(openFileDialog1.FileName,0,-1,240,rotateJ);
 				  	}
 				  	
 				  	

@@ -156,7 +156,7 @@ namespace vspainter
                                 {
                                     // Vertical mirror is done pixel by pixel over the full 240 by
                                     // 320 picture, reading from the saved image Data[0] and
-                                    // writing row yf to row 320 - yf. Because it reads from
+                                    // writing row yf to row 319 - yf. Because it reads from
                                     // Data[0] and not from the buffer it writes, rows are not
                                     // overwritten before they are read.
                                     for (int yf = 0; yf < 320; yf++)
@@ -164,7 +164,7 @@ namespace vspainter
                                         for (int xf = 0; xf < 240; xf++)
                                         {
                                             int raw_uval = VsGraph.VsGetPixelFromSpriteRaw(Data[0], xf, yf);
-                                            VsGraph.VsPutPixel(xf, 320 - yf, raw_uval);
+                                            VsGraph.VsPutPixel(xf, 319 - yf, raw_uval);
                                         }
                                     }
                                     WriteToPainterScreen();
