@@ -1,21 +1,238 @@
+using System;
+using System.Drawing;
+using System.Drawing.Imaging;
 using System.IO;
 using Xunit;
 
 namespace vspainter.Tests
 {
+	/// <summary>The painting jobs, driven at the screen zones a user taps.</summary>
 	public class PaintTests
 	{
+		const ushort White = 0xFFFF, Red = 0xF800;
+
+		static bool Changed(ushort px) { return px != White; }
+
+		static int R(int c) { return c >> 11; }
+		static int G(int c) { return (c >> 5) & 63; }
+
 		[Fact]
-		public void PenStrokeIsSavedOnExit()
+		public void BrushesPaintInTheChosenColourAndTheEraserClears()
 		{
 			Painter.Clean();
 			var p = new Painter();
-			p.Run(p.Tap(8, 9), p.Stroke(40, 100, 60, 110, 80, 120, 100, 130));
-			Assert.Equal(1, p.Get<int>("CurrentBrush"));
+			// brush 1, 2, 3, 4, 5, 9, 10 in red, one row each, then the eraser over brush 5's row
+			int[] zones = { 8, 9, 23, 9, 38, 9, 53, 9, 68, 9, 53, 23, 68, 23 };
+			var script = new System.Collections.Generic.List<object> { p.Tap(202, 10) };
+			for (int i = 0; i < zones.Length; i += 2)
+			{
+				int y = 60 + 30 * (i / 2);
+				script.Add(p.Tap(zones[i], zones[i + 1]));
+				script.Add(p.Stroke(40, y, 70, y, 100, y));
+			}
+			script.Add(p.Tap(83, 23));
+			script.Add(p.Stroke(20, 180, 60, 180, 100, 180, 140, 180));
+			p.Run(script.ToArray());
+
+			Assert.Equal(12, p.Get<int>("CurrentBrush"));
 			ushort[] page = Painter.PageFile(1);
-			Assert.NotEqual(0xFFFF, page[110 * 240 + 60]);
-			Assert.Equal(0xFFFF, page[300 * 240 + 200]);
-			Assert.True(File.Exists(Path.Combine(Painter.Dir, "info.vsd")));
+			for (int row = 0; row < 7; row++)
+			{
+				int y = 60 + 30 * row;
+				if (y == 180) continue;
+				Assert.True(Painter.Any(page, 20, y - 20, 120, y + 16, px => Changed(px) && R(px) == 31 && G(px) < 60), "brush row " + row);
+			}
+			Assert.False(Painter.Any(page, 40, 176, 100, 186, Changed));
+		}
+
+		[Fact]
+		public void LineCircleAndRectangleDraw()
+		{
+			Painter.Clean();
+			var p = new Painter();
+			p.Run(p.Tap(8, 23), p.Stroke(40, 80, 80, 80, 120, 80),
+				p.Tap(23, 23), p.Stroke(120, 180, 135, 180, 150, 180),
+				p.Tap(38, 23), p.Stroke(40, 250, 70, 265, 100, 280));
+			ushort[] page = Painter.PageFile(1);
+			Assert.True(Painter.Any(page, 70, 78, 90, 90, Changed));		// line
+			Assert.True(Painter.Any(page, 120, 210, 130, 220, Changed));	// circle's bottom, radius 30
+			Assert.False(Painter.Any(page, 120, 180, 130, 190, Changed));	// not its centre
+			Assert.True(Painter.Any(page, 60, 247, 80, 262, Changed));	// rectangle's top side
+			Assert.False(Painter.Any(page, 60, 266, 80, 274, Changed));	// not its inside
+		}
+
+		static int Mixed(ushort[] px, int x1, int y1, int x2, int y2)
+		{
+			int n = 0;
+			for (int y = y1; y <= y2; y++)
+				for (int x = x1; x <= x2; x++)
+					if (G(px[y * 240 + x]) > 10 && G(px[y * 240 + x]) < 50) n++;
+			return n;
+		}
+
+		[Fact]
+		public void EffectsChangeThePaintUnderThePen()
+		{
+			Painter.Clean();
+			var p = new Painter();
+			int lightened = 0, darkened = 0, blurred = 0;
+			p.Run(p.Tap(202, 10), p.Tap(68, 9),
+				p.Stroke(30, 60, 100, 60), p.Stroke(30, 120, 100, 120), p.Stroke(30, 180, 100, 180), p.Stroke(30, 240, 100, 240),
+				(Action)(() => { lightened = Painter.Pixel(60, 124); darkened = Painter.Pixel(60, 184); blurred = Mixed(Painter.Screen(), 50, 45, 75, 70); }),
+				p.Tap(98, 23), p.Stroke(60, 110, 61, 120, 62, 130),	// lightning
+				p.Tap(113, 23), p.Stroke(60, 170, 61, 180, 62, 190),	// darkness
+				p.Tap(113, 9), p.Stroke(60, 45, 61, 55, 62, 65),	// blur across the band's edge
+				(Action)(() => { lightened = Painter.Pixel(60, 124) - lightened; darkened = Painter.Pixel(60, 184) - darkened; blurred = Mixed(Painter.Screen(), 50, 45, 75, 70) - blurred; }),
+				p.Tap(83, 9), p.Stroke(60, 244, 60, 270, 60, 300),	// smudge drags red down
+				p.Tap(98, 9), p.Stroke(60, 243, 60, 243));	// eyedropper on red
+			Assert.True(lightened > 0, "lightning");
+			Assert.True(darkened < 0, "darkness");
+			Assert.True(blurred > 0, "blur");
+			Assert.Equal(13, p.Get<int>("CurrentBrush"));
+			Assert.Equal(6, p.Get<int>("CurrentColor"));
+			Assert.Equal(Red, p.Get<int>("Pickup_color"));
+			ushort[] page = Painter.PageFile(1);
+			Assert.True(Painter.Any(page, 50, 262, 75, 300, px => px == Red), "smudge");
+		}
+
+		[Fact]
+		public void SpecialBrushesTakeTheirKind()
+		{
+			Painter.Clean();
+			var p = new Painter();
+			int chosen = -1;
+			p.Run(p.Tap(202, 10), p.Tap(68, 9), p.Stroke(30, 100, 100, 100),
+				p.Tap(230, 265), Painter.Wait, Painter.Wait, Painter.Wait, Painter.Wait, Painter.Wait,
+				p.Tap(195, 188),	// NoGray, the third kind
+				(Action)(() => chosen = p.Get<int>("CurrentSpecialBrush")),
+				p.Tap(127, 265), Painter.Wait, Painter.Wait, Painter.Wait, Painter.Wait, Painter.Wait,
+				p.Stroke(60, 90, 61, 100, 62, 110));
+			Assert.Equal(2, chosen);
+			Assert.Equal(32, p.Get<int>("CurrentBrush"));
+			Assert.Equal(104, p.Get<int>("SpecialScroll"));
+			ushort[] page = Painter.PageFile(1);
+			Assert.True(Painter.Any(page, 55, 95, 70, 105, px => px != Red && R(px) == (px & 31) && R(px) > 0), "grey");
+		}
+
+		[Fact]
+		public void ColourPanelPicksTheColourUnderThePen()
+		{
+			Painter.Clean();
+			var p = new Painter();
+			p.Run(p.Tap(202, 10), p.Tap(68, 9), p.Stroke(180, 100, 210, 100), p.Tap(8, 9),
+				p.Tap(223, 52), Painter.Wait, Painter.Wait, Painter.Wait, Painter.Wait,
+				p.Tap(195, 101),	// open: the pen picks the red under it
+				p.Tap(223, 146), Painter.Wait, Painter.Wait, Painter.Wait, Painter.Wait,
+				p.Stroke(40, 250, 80, 250));
+			Assert.Equal(6, p.Get<int>("CurrentColor"));
+			Assert.Equal(Red, p.Get<int>("Pickup_color"));
+			Assert.True(Painter.Any(Painter.PageFile(1), 40, 245, 80, 260, px => px == Red));
+		}
+
+		[Fact]
+		public void UndoTakesStrokesBackInTurn()
+		{
+			Painter.Clean();
+			var p = new Painter();
+			bool firstKept = false;
+			p.Run(p.Stroke(40, 60, 100, 60), p.Stroke(40, 200, 100, 200),
+				p.Tap(134, 9), (Action)(() => firstKept = Painter.Pixel(60, 62) != White && Painter.Pixel(60, 202) == White),
+				p.Tap(134, 9));
+			Assert.True(firstKept);
+			ushort[] page = Painter.PageFile(1);
+			Assert.False(Painter.Any(page, 0, 0, 239, 280, Changed));
+		}
+
+		[Fact]
+		public void PagesTurnAndKeepTheirPictures()
+		{
+			Painter.Clean();
+			var p = new Painter();
+			var seen = new System.Collections.Generic.List<string>();
+			Action note = () => seen.Add(p.Get<int>("CurrentPage") + "/" + p.Get<int>("TotalPage") + (Painter.Pixel(62, 62) != White ? " 1" : "") + (Painter.Pixel(62, 202) != White ? " 2" : ""));
+			p.Run(p.Stroke(40, 60, 100, 60), p.Tap(228, 300), note,
+				p.Stroke(40, 200, 100, 200), p.Tap(12, 300), note,
+				p.Tap(228, 300), note,
+				p.Tap(132, 303), p.Tap(90, 188), note);	// delete page 2, Yes
+			Assert.Equal(new[] { "2/2", "1/2 1", "2/2 2", "1/1 1" }, seen.ToArray());
+			Assert.False(File.Exists(Path.Combine(Painter.Dir, "page2.dat")));
+			string[] info = File.ReadAllLines(Path.Combine(Painter.Dir, "info.vsd"));
+			Assert.Equal(new[] { "1", "1" }, new[] { info[0], info[1] });
+		}
+
+		[Fact]
+		public void FillAsksThenFillsWithTheColour()
+		{
+			Painter.Clean();
+			var p = new Painter();
+			bool keptOnNo = false;
+			ushort[] page = null;
+			p.Run(p.Tap(202, 10), p.Tap(186, 291), p.Tap(150, 188),
+				(Action)(() => keptOnNo = Painter.Pixel(100, 150) == White),
+				p.Tap(186, 291), p.Tap(90, 188), (Action)(() => page = Painter.Screen()));
+			Assert.True(keptOnNo);
+			Assert.Equal(Red, page[150 * 240 + 100]);
+			Assert.Equal(Red, page[250 * 240 + 20]);
+		}
+
+		[Fact]
+		public void ExportWritesA480x640Jpeg()
+		{
+			Painter.Clean();
+			var p = new Painter();
+			string file = Path.Combine(Path.GetTempPath(), "vspainter-export.jpg");
+			File.Delete(file);
+			p.Run(p.Tap(202, 10), p.Tap(68, 9), p.Stroke(20, 100, 120, 100, 220, 100),
+				p.Tap(163, 311), p.Accept(file), Painter.Wait);
+			using (var jpeg = new Bitmap(file))
+			{
+				Assert.Equal(new Size(480, 640), jpeg.Size);
+				Color c = jpeg.GetPixel(200, 200);
+				Assert.True(c.R > 200 && c.G < 60 && c.B < 60);
+				Color w = jpeg.GetPixel(200, 400);
+				Assert.True(w.R > 240 && w.G > 240 && w.B > 240);
+			}
+		}
+
+		static string TwoColourJpeg(int w, int h)
+		{
+			string file = Path.Combine(Path.GetTempPath(), "vspainter-import-" + w + ".jpg");
+			using (var b = new Bitmap(w, h))
+			{
+				using (Graphics g = Graphics.FromImage(b))
+				{
+					g.FillRectangle(Brushes.Red, 0, 0, w / 2, h);
+					g.FillRectangle(Brushes.Blue, w / 2, 0, w - w / 2, h);
+				}
+				b.Save(file, ImageFormat.Jpeg);
+			}
+			return file;
+		}
+
+		[Fact]
+		public void ImportTurnsThePictureOnThePage()
+		{
+			Painter.Clean();
+			var p = new Painter();
+			string file = TwoColourJpeg(320, 240);
+			ushort[] page = null;
+			p.Run(p.Tap(163, 294), p.Accept(file), Painter.Wait,
+				p.Tap(95, 25), p.Tap(195, 25), (Action)(() => page = Painter.Screen()));	// turn once (90°), done
+			Assert.True(R(page[60 * 240 + 120]) > 25 && (page[60 * 240 + 120] & 31) < 6, "red on top");
+			Assert.True(R(page[260 * 240 + 120]) < 6 && (page[260 * 240 + 120] & 31) > 25, "blue below");
+		}
+
+		[Fact]
+		public void ImportAt270ScalesAsTheTurningScreenShows()
+		{
+			Painter.Clean();
+			var p = new Painter();
+			string file = TwoColourJpeg(640, 480);
+			ushort[] page = null;
+			p.Run(p.Tap(163, 294), p.Accept(file), Painter.Wait,
+				p.Tap(95, 25), p.Tap(95, 25), p.Tap(95, 25), p.Tap(195, 25), (Action)(() => page = Painter.Screen()));
+			Assert.True(R(page[260 * 240 + 120]) > 25 && (page[260 * 240 + 120] & 31) < 6, "red below");
+			Assert.True(R(page[60 * 240 + 120]) < 6 && (page[60 * 240 + 120] & 31) > 25, "blue on top");
 		}
 	}
 }

@@ -17,7 +17,7 @@ namespace vspainter.Tests
 	class Painter
 	{
 		public static readonly string Dir = Path.GetDirectoryName(typeof(Form1).Assembly.Location);
-		const BindingFlags Any = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
+		const BindingFlags Members = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
 
 		public readonly Form1 Form = new Form1();
 
@@ -31,17 +31,17 @@ namespace vspainter.Tests
 
 		public T Get<T>(string field)
 		{
-			return (T)typeof(Form1).GetField(field, Any).GetValue(Form);
+			return (T)typeof(Form1).GetField(field, Members).GetValue(Form);
 		}
 
 		public void Set(string field, object value)
 		{
-			typeof(Form1).GetField(field, Any).SetValue(Form, value);
+			typeof(Form1).GetField(field, Members).SetValue(Form, value);
 		}
 
 		public object Call(string method, params object[] args)
 		{
-			return typeof(Form1).GetMethod(method, Any).Invoke(Form, args);
+			return typeof(Form1).GetMethod(method, Members).Invoke(Form, args);
 		}
 
 		void Mouse(string handler, int x, int y, MouseButtons button)
@@ -110,6 +110,68 @@ namespace vspainter.Tests
 			}
 			if (failed != null)
 				throw new Exception("a step failed", failed);
+		}
+
+		/// <summary>Types the file name into the open file dialog and presses Save or Open.</summary>
+		public Action Accept(string file)
+		{
+			return () =>
+			{
+				foreach (Form f in Application.OpenForms)
+					if (f != Form)
+					{
+						foreach (Control c in f.Controls)
+							if (c.GetType() == typeof(ComboBox) && !c.Text.Contains("*."))
+								c.Text = file;
+						foreach (Control c in f.Controls)
+							if (c is Button && (c.Text == "Save" || c.Text == "Open"))
+								((Button)c).PerformClick();
+						return;
+					}
+				throw new InvalidOperationException("no file dialog is open");
+			};
+		}
+
+		/// <summary>A device button (an X key) held for a few frames.</summary>
+		public static Action[] Key(string key)
+		{
+			return new Action[] { () => Xdotool("keydown " + key), Wait, () => Xdotool("keyup " + key), Wait };
+		}
+
+		public static string Xdotool(string args)
+		{
+			var psi = new System.Diagnostics.ProcessStartInfo("xdotool", args) { UseShellExecute = false, RedirectStandardOutput = true };
+			using (var proc = System.Diagnostics.Process.Start(psi))
+			{
+				string output = proc.StandardOutput.ReadToEnd();
+				proc.WaitForExit();
+				return output;
+			}
+		}
+
+		/// <summary>A pixel of the screen buffer.</summary>
+		public static int Pixel(int x, int y)
+		{
+			return VsGraph.VsGetPixel(x, y);
+		}
+
+		/// <summary>Whether any pixel of the rectangle, both corners inclusive, passes the test.</summary>
+		public static bool Any(ushort[] page, int x1, int y1, int x2, int y2, Func<ushort, bool> test)
+		{
+			for (int y = y1; y <= y2; y++)
+				for (int x = x1; x <= x2; x++)
+					if (test(page[y * 240 + x]))
+						return true;
+			return false;
+		}
+
+		/// <summary>The screen buffer now, as 240x320 RGB565 pixels.</summary>
+		public static ushort[] Screen()
+		{
+			var px = new ushort[240 * 320];
+			for (int i = 0; i < px.Length; i++)
+				px[i] = (ushort)VsGraph.VsGetPixel(i % 240, i / 240);
+			return px;
 		}
 
 		/// <summary>The page file of page n (its slot), as 240x320 RGB565 pixels.</summary>
