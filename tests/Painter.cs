@@ -165,6 +165,16 @@ namespace vspainter.Tests
 			return false;
 		}
 
+		/// <summary>The page as the program holds it (Data[0]), as 240x320 RGB565 pixels.</summary>
+		public ushort[] Page()
+		{
+			IntPtr page = Get<IntPtr[]>("Data")[0];
+			var px = new ushort[240 * 320];
+			for (int i = 0; i < px.Length; i++)
+				px[i] = (ushort)VsGraph.VsGetPixelFromSpriteRaw(page, i % 240, i / 240);
+			return px;
+		}
+
 		/// <summary>The screen buffer now, as 240x320 RGB565 pixels.</summary>
 		public static ushort[] Screen()
 		{
