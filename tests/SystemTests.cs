@@ -9,21 +9,31 @@ namespace vspainter.Tests
 	/// <summary>The start, and what the program asks of the system and the phone.</summary>
 	public class SystemTests
 	{
-		static Process Start()
+		/// <summary>Starts vspainter.exe and gives its 240x320 client window, once it is shown.</summary>
+		static Process Start(out string window)
 		{
+			var before = Windows();
 			var psi = new ProcessStartInfo("mono", "vspainter.exe") { WorkingDirectory = Painter.Dir, UseShellExecute = false };
 			psi.EnvironmentVariables["MONO_IOMAP"] = "all";
-			return Process.Start(psi);
+			Process program = Process.Start(psi);
+			for (int i = 0; i < 100 && !program.HasExited; i++, Thread.Sleep(200))
+				foreach (string w in Windows())
+					if (!before.Contains(w))
+					{
+						window = w;
+						return program;
+					}
+			window = null;
+			return program;
 		}
 
-		/// <summary>The program's 240x320 client window, once it is shown.</summary>
-		static string Window()
+		static System.Collections.Generic.List<string> Windows()
 		{
-			for (int i = 0; i < 100; i++, Thread.Sleep(200))
-				foreach (string w in Painter.Xdotool("search --onlyvisible --name \"\"").Split('\n'))
-					if (w != "" && Painter.Xdotool("getwindowgeometry " + w).Contains("Geometry: 240x320"))
-						return w;
-			throw new TimeoutException("no window");
+			var found = new System.Collections.Generic.List<string>();
+			foreach (string w in Painter.Xdotool("search --onlyvisible --name \"\"").Split('\n'))
+				if (w != "" && Painter.Xdotool("getwindowgeometry " + w).Contains("Geometry: 240x320"))
+					found.Add(w);
+			return found;
 		}
 
 		static void Pen(string window, string action, int x, int y)
@@ -43,15 +53,17 @@ namespace vspainter.Tests
 		public void ASecondStartEndsAtOnce()
 		{
 			Painter.Clean();
-			using (Process first = Start())
+			string window, none;
+			using (Process first = Start(out window))
 			{
 				try
 				{
-					Window();
-					using (Process second = Start())
+					Assert.NotNull(window);
+					using (Process second = Start(out none))
 					{
 						Assert.True(second.WaitForExit(15000));
 						Assert.Equal(0, second.ExitCode);
+						Assert.Null(none);
 					}
 					Assert.False(first.HasExited);
 				}
@@ -66,18 +78,25 @@ namespace vspainter.Tests
 		public void TheRealProgramStartsDrawsAndExits()
 		{
 			Painter.Clean();
-			using (Process program = Start())
+			string w;
+			using (Process program = Start(out w))
 			{
-				string w = Window();
-				Tap(w, 150, 199);	// French
-				Tap(w, 121, 219);	// OK
-				Pen(w, "mousedown 1", 60, 150);
-				Pen(w, "", 90, 160);
-				Pen(w, "", 120, 170);
-				Pen(w, "mouseup 1", 120, 170);
-				Tap(w, 89, 310);	// Exit
-				Assert.True(program.WaitForExit(20000));
-				Assert.Equal(0, program.ExitCode);
+				try
+				{
+					Tap(w, 150, 199);	// French
+					Tap(w, 121, 219);	// OK
+					Pen(w, "mousedown 1", 60, 150);
+					Pen(w, "", 90, 160);
+					Pen(w, "", 120, 170);
+					Pen(w, "mouseup 1", 120, 170);
+					Tap(w, 89, 310);	// Exit
+					Assert.True(program.WaitForExit(20000));
+					Assert.Equal(0, program.ExitCode);
+				}
+				finally
+				{
+					if (!program.HasExited) program.Kill();
+				}
 			}
 			Assert.Equal("1", File.ReadAllLines(Path.Combine(Painter.Dir, "info.vsd"))[2]);
 			Assert.True(Painter.Any(Painter.PageFile(1), 85, 150, 100, 175, px => px != 0xFFFF));
