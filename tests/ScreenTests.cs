@@ -17,13 +17,13 @@ namespace vspainter.Tests
 		{
 			Painter.Clean();
 			var p = new Painter();
-			ushort[] before = null;
+			ushort[] before = null, after = null;
 			bool open = false;
 			p.Run(p.Stroke(40, 100, 70, 100), (Action)(() => before = p.Page()),
 				p.Tap(204, 291), (Action)(() => open = !p.Get<bool>("m_done") && p.Get<int>("my") == -1),
-				p.Tap(228, 300));	// where Next is: it only closes the help
+				p.Tap(228, 300), (Action)(() => after = p.Page()));	// where Next is: it only closes the help
 			Assert.True(open);
-			Assert.Equal(before, p.Page());
+			Assert.Equal(before, after);
 			Assert.Equal(new[] { 1, 1 }, new[] { p.Get<int>("CurrentPage"), p.Get<int>("TotalPage") });
 		}
 
