@@ -164,11 +164,12 @@ int VsDrawLine(int x1, int y1, int x2, int y2, int c)
 {
 	int dx = abs(x2 - x1), dy = -abs(y2 - y1), sx = x1 < x2 ? 1 : -1, sy = y1 < y2 ? 1 : -1, e = dx + dy;
 	for (;;) {
+		int e2 = 2 * e;
 		VsPutPixel(x1, y1, c);
 		if (x1 == x2 && y1 == y2)
 			break;
-		if (2 * e >= dy) { e += dy; x1 += sx; }
-		if (2 * e <= dx) { e += dx; y1 += sy; }
+		if (e2 >= dy) { e += dy; x1 += sx; }
+		if (e2 <= dx) { e += dx; y1 += sy; }
 	}
 	return 1;
 }
