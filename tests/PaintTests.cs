@@ -9,13 +9,6 @@ namespace vspainter.Tests
 	/// <summary>The painting jobs, driven at the screen zones a user taps.</summary>
 	public class PaintTests
 	{
-		const ushort White = 0xFFFF, Red = 0xF800;
-
-		static bool Changed(ushort px) { return px != White; }
-
-		static int R(int c) { return c >> 11; }
-		static int G(int c) { return (c >> 5) & 63; }
-
 		[Fact]
 		public void BrushesPaintInTheChosenColourAndTheEraserClears()
 		{
@@ -40,9 +33,9 @@ namespace vspainter.Tests
 			{
 				int y = 60 + 30 * row;
 				if (y == 180) continue;
-				Assert.True(Painter.Any(page, 20, y - 20, 120, y + 16, px => Changed(px) && R(px) == 31 && G(px) < 60), "brush row " + row);
+				Assert.True(Painter.Any(page, 20, y - 20, 120, y + 16, px => Painter.Changed(px) && Painter.R(px) == 31 && Painter.G(px) < 60), "brush row " + row);
 			}
-			Assert.False(Painter.Any(page, 40, 176, 100, 186, Changed));
+			Assert.False(Painter.Any(page, 40, 176, 100, 186, Painter.Changed));
 		}
 
 		[Fact]
@@ -54,11 +47,11 @@ namespace vspainter.Tests
 				p.Tap(23, 23), p.Stroke(120, 180, 135, 180, 150, 180),
 				p.Tap(38, 23), p.Stroke(40, 250, 70, 265, 100, 280));
 			ushort[] page = Painter.PageFile(1);
-			Assert.True(Painter.Any(page, 70, 78, 90, 90, Changed));		// line
-			Assert.True(Painter.Any(page, 120, 210, 130, 220, Changed));	// circle's bottom, radius 30
-			Assert.False(Painter.Any(page, 120, 180, 130, 190, Changed));	// not its centre
-			Assert.True(Painter.Any(page, 60, 247, 80, 262, Changed));	// rectangle's top side
-			Assert.False(Painter.Any(page, 60, 266, 80, 274, Changed));	// not its inside
+			Assert.True(Painter.Any(page, 70, 78, 90, 90, Painter.Changed));		// line
+			Assert.True(Painter.Any(page, 120, 210, 130, 220, Painter.Changed));	// circle's bottom, radius 30
+			Assert.False(Painter.Any(page, 120, 180, 130, 190, Painter.Changed));	// not its centre
+			Assert.True(Painter.Any(page, 60, 247, 80, 262, Painter.Changed));	// rectangle's top side
+			Assert.False(Painter.Any(page, 60, 266, 80, 274, Painter.Changed));	// not its inside
 		}
 
 		static int Mixed(ushort[] px, int x1, int y1, int x2, int y2)
@@ -66,7 +59,7 @@ namespace vspainter.Tests
 			int n = 0;
 			for (int y = y1; y <= y2; y++)
 				for (int x = x1; x <= x2; x++)
-					if (G(px[y * 240 + x]) > 10 && G(px[y * 240 + x]) < 50) n++;
+					if (Painter.G(px[y * 240 + x]) > 10 && Painter.G(px[y * 240 + x]) < 50) n++;
 			return n;
 		}
 
@@ -90,9 +83,9 @@ namespace vspainter.Tests
 			Assert.True(blurred > 0, "blur");
 			Assert.Equal(13, p.Get<int>("CurrentBrush"));
 			Assert.Equal(6, p.Get<int>("CurrentColor"));
-			Assert.Equal(Red, p.Get<int>("Pickup_color"));
+			Assert.Equal(Painter.Red, p.Get<int>("Pickup_color"));
 			ushort[] page = Painter.PageFile(1);
-			Assert.True(Painter.Any(page, 50, 262, 75, 300, px => px == Red), "smudge");
+			Assert.True(Painter.Any(page, 50, 262, 75, 300, px => px == Painter.Red), "smudge");
 		}
 
 		[Fact]
@@ -111,7 +104,7 @@ namespace vspainter.Tests
 			Assert.Equal(32, p.Get<int>("CurrentBrush"));
 			Assert.Equal(104, p.Get<int>("SpecialScroll"));
 			ushort[] page = Painter.PageFile(1);
-			Assert.True(Painter.Any(page, 55, 95, 70, 105, px => px != Red && R(px) == (px & 31) && R(px) > 0), "grey");
+			Assert.True(Painter.Any(page, 55, 95, 70, 105, px => px != Painter.Red && Painter.R(px) == (px & 31) && Painter.R(px) > 0), "grey");
 		}
 
 		[Fact]
@@ -125,8 +118,8 @@ namespace vspainter.Tests
 				p.Tap(223, 146), Painter.Wait, Painter.Wait, Painter.Wait, Painter.Wait,
 				p.Stroke(40, 250, 80, 250));
 			Assert.Equal(6, p.Get<int>("CurrentColor"));
-			Assert.Equal(Red, p.Get<int>("Pickup_color"));
-			Assert.True(Painter.Any(Painter.PageFile(1), 40, 245, 80, 260, px => px == Red));
+			Assert.Equal(Painter.Red, p.Get<int>("Pickup_color"));
+			Assert.True(Painter.Any(Painter.PageFile(1), 40, 245, 80, 260, px => px == Painter.Red));
 		}
 
 		[Fact]
@@ -136,11 +129,11 @@ namespace vspainter.Tests
 			var p = new Painter();
 			bool firstKept = false;
 			p.Run(p.Stroke(40, 60, 100, 60), p.Stroke(40, 200, 100, 200),
-				p.Tap(134, 9), (Action)(() => firstKept = Painter.Pixel(60, 62) != White && Painter.Pixel(60, 202) == White),
+				p.Tap(134, 9), (Action)(() => firstKept = Painter.Pixel(60, 62) != Painter.White && Painter.Pixel(60, 202) == Painter.White),
 				p.Tap(134, 9));
 			Assert.True(firstKept);
 			ushort[] page = Painter.PageFile(1);
-			Assert.False(Painter.Any(page, 0, 0, 239, 280, Changed));
+			Assert.False(Painter.Any(page, 0, 0, 239, 280, Painter.Changed));
 		}
 
 		[Fact]
@@ -149,7 +142,7 @@ namespace vspainter.Tests
 			Painter.Clean();
 			var p = new Painter();
 			var seen = new System.Collections.Generic.List<string>();
-			Action note = () => seen.Add(p.Get<int>("CurrentPage") + "/" + p.Get<int>("TotalPage") + (Painter.Pixel(62, 62) != White ? " 1" : "") + (Painter.Pixel(62, 202) != White ? " 2" : ""));
+			Action note = () => seen.Add(p.Get<int>("CurrentPage") + "/" + p.Get<int>("TotalPage") + (Painter.Pixel(62, 62) != Painter.White ? " 1" : "") + (Painter.Pixel(62, 202) != Painter.White ? " 2" : ""));
 			p.Run(p.Stroke(40, 60, 100, 60), p.Tap(228, 300), note,
 				p.Stroke(40, 200, 100, 200), p.Tap(12, 300), note,
 				p.Tap(228, 300), note,
@@ -168,11 +161,11 @@ namespace vspainter.Tests
 			bool keptOnNo = false;
 			ushort[] page = null;
 			p.Run(p.Tap(202, 10), p.Tap(186, 291), p.Tap(150, 188),
-				(Action)(() => keptOnNo = Painter.Pixel(100, 150) == White),
+				(Action)(() => keptOnNo = Painter.Pixel(100, 150) == Painter.White),
 				p.Tap(186, 291), p.Tap(90, 188), (Action)(() => page = Painter.Screen()));
 			Assert.True(keptOnNo);
-			Assert.Equal(Red, page[150 * 240 + 100]);
-			Assert.Equal(Red, page[250 * 240 + 20]);
+			Assert.Equal(Painter.Red, page[150 * 240 + 100]);
+			Assert.Equal(Painter.Red, page[250 * 240 + 20]);
 		}
 
 		[Fact]
@@ -218,8 +211,8 @@ namespace vspainter.Tests
 			ushort[] page = null;
 			p.Run(p.Tap(163, 294), p.Accept(file), Painter.Wait,
 				p.Tap(95, 25), p.Tap(195, 25), (Action)(() => page = Painter.Screen()));	// turn once (90°), done
-			Assert.True(R(page[60 * 240 + 120]) > 25 && (page[60 * 240 + 120] & 31) < 6, "red on top");
-			Assert.True(R(page[260 * 240 + 120]) < 6 && (page[260 * 240 + 120] & 31) > 25, "blue below");
+			Assert.True(Painter.R(page[60 * 240 + 120]) > 25 && (page[60 * 240 + 120] & 31) < 6, "red on top");
+			Assert.True(Painter.R(page[260 * 240 + 120]) < 6 && (page[260 * 240 + 120] & 31) > 25, "blue below");
 		}
 
 		[Fact]
@@ -231,8 +224,8 @@ namespace vspainter.Tests
 			ushort[] page = null;
 			p.Run(p.Tap(163, 294), p.Accept(file), Painter.Wait,
 				p.Tap(95, 25), p.Tap(95, 25), p.Tap(95, 25), p.Tap(195, 25), (Action)(() => page = Painter.Screen()));
-			Assert.True(R(page[260 * 240 + 120]) > 25 && (page[260 * 240 + 120] & 31) < 6, "red below");
-			Assert.True(R(page[60 * 240 + 120]) < 6 && (page[60 * 240 + 120] & 31) > 25, "blue on top");
+			Assert.True(Painter.R(page[260 * 240 + 120]) > 25 && (page[260 * 240 + 120] & 31) < 6, "red below");
+			Assert.True(Painter.R(page[60 * 240 + 120]) < 6 && (page[60 * 240 + 120] & 31) > 25, "blue on top");
 		}
 	}
 }

@@ -21,6 +21,14 @@ namespace vspainter.Tests
 
 		public readonly Form1 Form = new Form1();
 
+		public const ushort White = 0xFFFF, Red = 0xF800;
+
+		public static bool Changed(ushort px) { return px != White; }
+
+		/// <summary>The red (0..31) and green (0..63) of an RGB565 pixel.</summary>
+		public static int R(int c) { return c >> 11; }
+		public static int G(int c) { return (c >> 5) & 63; }
+
 		/// <summary>A fresh start: no pages and no info.vsd, so the intro comes first.</summary>
 		public static void Clean()
 		{

@@ -1,5 +1,4 @@
 using System;
-using System.Linq;
 using Xunit;
 
 namespace vspainter.Tests
@@ -7,10 +6,6 @@ namespace vspainter.Tests
 	/// <summary>The floating panels, opened from their launchers at the left edge.</summary>
 	public class PanelTests
 	{
-		const ushort White = 0xFFFF, Red = 0xF800;
-
-		static bool Changed(ushort px) { return px != White; }
-
 		[Fact]
 		public void SymmetryFlipsPlacesTheAxisAndMirrorsStrokes()
 		{
@@ -22,14 +17,14 @@ namespace vspainter.Tests
 				p.Tap(122, 232), (Action)(() => flippedY = p.Page()),
 				p.Tap(105, 190), p.Down(60, 150), p.Up(60, 150), p.Tap(220, 300),	// place X at 60
 				p.Tap(105, 211), p.Stroke(20, 60, 30, 60, 40, 60));	// mirror X
-			Assert.False(Painter.Any(flippedX, 30, 96, 80, 111, Changed));
-			Assert.True(Painter.Any(flippedX, 160, 96, 200, 111, Changed));
-			Assert.True(Painter.Any(flippedY, 160, 223, 200, 223, Changed));	// row 96 lands on row 319 - 96
-			Assert.False(Painter.Any(flippedY, 160, 224, 200, 230, Changed));
-			Assert.False(Painter.Any(flippedY, 160, 96, 200, 111, Changed));
+			Assert.False(Painter.Any(flippedX, 30, 96, 80, 111, Painter.Changed));
+			Assert.True(Painter.Any(flippedX, 160, 96, 200, 111, Painter.Changed));
+			Assert.True(Painter.Any(flippedY, 160, 223, 200, 223, Painter.Changed));	// row 96 lands on row 319 - 96
+			Assert.False(Painter.Any(flippedY, 160, 224, 200, 230, Painter.Changed));
+			Assert.False(Painter.Any(flippedY, 160, 96, 200, 111, Painter.Changed));
 			Assert.Equal(60, p.Get<int>("Axis_X"));
 			Assert.True(p.Get<bool>("Axis_SX"));
-			Assert.True(Painter.Any(Painter.PageFile(1), 85, 60, 100, 70, Changed));	// 2 * 60 - 25
+			Assert.True(Painter.Any(Painter.PageFile(1), 85, 60, 100, 70, Painter.Changed));	// 2 * 60 - 25
 		}
 
 		[Fact]
@@ -41,7 +36,7 @@ namespace vspainter.Tests
 				p.Tap(10, 213), p.Tap(179, 185), p.Down(45, 62), p.Up(45, 62), p.Tap(220, 300),	// source
 				p.Tap(168, 210), p.Stroke(60, 250, 61, 251, 62, 252));	// second size
 			Assert.Equal(2, p.Get<int>("Stamp_used"));
-			Assert.True(Painter.Any(Painter.PageFile(1), 55, 245, 68, 258, px => px == Red));
+			Assert.True(Painter.Any(Painter.PageFile(1), 55, 245, 68, 258, px => px == Painter.Red));
 		}
 
 		[Fact]
@@ -57,7 +52,7 @@ namespace vspainter.Tests
 				p.Stroke(150, 250, 151, 251, 152, 252));
 			Assert.Equal(60, p.Get<int>("Zoom_Y") * 6);
 			Assert.Equal(0, p.Get<int>("Zoom_X"));
-			Assert.True(Painter.Any(Painter.PageFile(1), 68, 180, 84, 195, px => px == Red));
+			Assert.True(Painter.Any(Painter.PageFile(1), 68, 180, 84, 195, px => px == Painter.Red));
 		}
 
 		[Fact]
@@ -76,8 +71,6 @@ namespace vspainter.Tests
 			Assert.Equal(saved, reset);
 		}
 
-		static int R(ushort c) { return c >> 11; }
-
 		[Fact]
 		public void ColourAdjustChangesThePageOnOkOnly()
 		{
@@ -90,9 +83,9 @@ namespace vspainter.Tests
 				p.Tap(25, 128), p.Tap(80, 240), p.Tap(220, 300), (Action)(() => redder = p.Page()[50000]),
 				p.Tap(25, 94), p.Tap(40, 290), p.Tap(220, 260), (Action)(() => darker = p.Page()[50000]));
 			Assert.Equal(grey, contrastCancelled);
-			Assert.True(R(redder) > R(grey));
+			Assert.True(Painter.R(redder) > Painter.R(grey));
 			Assert.True((redder & 31) <= (grey & 31));
-			Assert.True(R(darker) < R(redder) && (darker & 31) < (grey & 31));
+			Assert.True(Painter.R(darker) < Painter.R(redder) && (darker & 31) < (grey & 31));
 		}
 
 		[Fact]
@@ -137,8 +130,8 @@ namespace vspainter.Tests
 				p.Tap(83, 166), note);
 			Assert.Equal(new[] { 2, 4, 8, 2, 1 }, factors.ToArray());
 			Assert.Equal(new[] { 13, 18 }, new[] { p.Get<int>("Zoom_X"), p.Get<int>("Zoom_Y") });
-			Assert.True(Painter.Any(page, 150, 154, 170, 169, Changed));	// (78 + 150 / 2, 108 + 100 / 2)
-			Assert.False(Painter.Any(page, 140, 90, 180, 115, Changed));
+			Assert.True(Painter.Any(page, 150, 154, 170, 169, Painter.Changed));	// (78 + 150 / 2, 108 + 100 / 2)
+			Assert.False(Painter.Any(page, 140, 90, 180, 115, Painter.Changed));
 		}
 	}
 }

@@ -8,10 +8,6 @@ namespace vspainter.Tests
 	/// <summary>The bottom bar's other buttons, the keys, the clock, and the start after an exit.</summary>
 	public class ScreenTests
 	{
-		const ushort White = 0xFFFF;
-
-		static bool Changed(ushort px) { return px != White; }
-
 		[Fact]
 		public void HelpOpensAndATapAnywhereClosesIt()
 		{
@@ -48,10 +44,10 @@ namespace vspainter.Tests
 			first.Run(first.Stroke(40, 60, 70, 60), first.Tap(228, 300), first.Stroke(40, 200, 70, 200));
 			var next = new Painter();
 			bool shown = false;
-			next.Run((Action)(() => shown = Painter.Pixel(50, 202) != White && Painter.Pixel(50, 62) == White));
+			next.Run((Action)(() => shown = Painter.Pixel(50, 202) != Painter.White && Painter.Pixel(50, 62) == Painter.White));
 			Assert.True(shown);
 			Assert.Equal(new[] { 2, 2 }, new[] { next.Get<int>("CurrentPage"), next.Get<int>("TotalPage") });
-			Assert.True(Painter.Any(Painter.PageFile(1), 40, 55, 70, 70, Changed));
+			Assert.True(Painter.Any(Painter.PageFile(1), 40, 55, 70, 70, Painter.Changed));
 		}
 
 		[Fact]

@@ -99,7 +99,7 @@ namespace vspainter.Tests
 				}
 			}
 			Assert.Equal("1", File.ReadAllLines(Path.Combine(Painter.Dir, "info.vsd"))[2]);
-			Assert.True(Painter.Any(Painter.PageFile(1), 85, 150, 100, 175, px => px != 0xFFFF));
+			Assert.True(Painter.Any(Painter.PageFile(1), 85, 150, 100, 175, Painter.Changed));
 		}
 
 		[Fact]
