@@ -103,7 +103,7 @@ static int read_line(const char *dir, const char *entry, const char *file, char 
 /* The first battery of the power-supply folder (VSP_POWER_SUPPLY, else /sys/class/power_supply). */
 int GetSystemPowerStatusEx(SYSTEM_POWER_STATUS_EX *s, int update)
 {
-	const char *dir = getenv("VSP_POWER_SUPPLY");
+	const char *dir = getenv("VSP_POWER_SUPPLY") ? getenv("VSP_POWER_SUPPLY") : "/sys/class/power_supply";
 	char buf[64];
 	struct dirent *e;
 	DIR *d;
@@ -113,12 +113,12 @@ int GetSystemPowerStatusEx(SYSTEM_POWER_STATUS_EX *s, int update)
 	s->BackupBatteryFlag = s->BackupBatteryLifePercent = 255;
 	s->BatteryLifeTime = s->BatteryFullLifeTime = 0xFFFFFFFF;
 	s->BackupBatteryLifeTime = s->BackupBatteryFullLifeTime = 0xFFFFFFFF;
-	if (!(d = opendir(dir ? dir : "/sys/class/power_supply")))
+	if (!(d = opendir(dir)))
 		return 1;
 	while ((e = readdir(d))) {
-		if (e->d_name[0] == '.' || !read_line(dir ? dir : "/sys/class/power_supply", e->d_name, "type", buf, sizeof buf))
+		if (e->d_name[0] == '.' || !read_line(dir, e->d_name, "type", buf, sizeof buf))
 			continue;
-		if (strcmp(buf, "Battery") == 0 && read_line(dir ? dir : "/sys/class/power_supply", e->d_name, "capacity", buf, sizeof buf)) {
+		if (strcmp(buf, "Battery") == 0 && read_line(dir, e->d_name, "capacity", buf, sizeof buf)) {
 			int c = atoi(buf);
 			s->BatteryLifePercent = (uint8_t)(c < 0 ? 0 : c > 100 ? 100 : c);
 			s->BatteryFlag = c < 33 ? 2 : 1; /* low or high */

@@ -202,6 +202,10 @@ namespace vspainter.Tests
 			return file;
 		}
 
+		static bool Reddish(ushort px) { return Painter.R(px) > 25 && (px & 31) < 6; }
+
+		static bool Bluish(ushort px) { return Painter.R(px) < 6 && (px & 31) > 25; }
+
 		[Fact]
 		public void ImportTurnsThePictureOnThePage()
 		{
@@ -211,8 +215,8 @@ namespace vspainter.Tests
 			ushort[] page = null;
 			p.Run(p.Tap(163, 294), p.Accept(file), Painter.Wait,
 				p.Tap(95, 25), p.Tap(195, 25), (Action)(() => page = Painter.Screen()));	// turn once (90°), done
-			Assert.True(Painter.R(page[60 * 240 + 120]) > 25 && (page[60 * 240 + 120] & 31) < 6, "red on top");
-			Assert.True(Painter.R(page[260 * 240 + 120]) < 6 && (page[260 * 240 + 120] & 31) > 25, "blue below");
+			Assert.True(Reddish(page[60 * 240 + 120]), "red on top");
+			Assert.True(Bluish(page[260 * 240 + 120]), "blue below");
 		}
 
 		[Fact]
@@ -224,8 +228,8 @@ namespace vspainter.Tests
 			ushort[] page = null;
 			p.Run(p.Tap(163, 294), p.Accept(file), Painter.Wait,
 				p.Tap(95, 25), p.Tap(95, 25), p.Tap(95, 25), p.Tap(195, 25), (Action)(() => page = Painter.Screen()));
-			Assert.True(Painter.R(page[260 * 240 + 120]) > 25 && (page[260 * 240 + 120] & 31) < 6, "red below");
-			Assert.True(Painter.R(page[60 * 240 + 120]) < 6 && (page[60 * 240 + 120] & 31) > 25, "blue on top");
+			Assert.True(Reddish(page[260 * 240 + 120]), "red below");
+			Assert.True(Bluish(page[60 * 240 + 120]), "blue on top");
 		}
 	}
 }
