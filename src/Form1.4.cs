@@ -795,6 +795,7 @@ if (sfdm=="")
 			 	  	VspainterUndo();
 			 	 	VsGraph.VsFillScreen(Current_color);
 	              	WriteToPainterScreen();
+	              	SaveChange=1;
 			 	  	}
 			 	  }
 			 	 }
@@ -955,6 +956,7 @@ x1=149; y1=288-squared_y; x2=177; y2=300-squared_y;	//load jpeg
 				  	VsGraph.VsSprite(Savej[1],0,0);
 					VsGraph.VsFreeData(Savej[1]);  
 					WriteToPainterScreen();
+					SaveChange=1;
 				  }
 		 	  }
 		 	 }

@@ -317,9 +317,8 @@ void Show_Layers()	//Affichage des différents éléments
 
 				// Power_Blink counts frames. Every threshold crossed adds one more per frame, so a
 				// lower battery blinks faster. The warning shows while the count is below 60, and
-				// the count resets at 120. Power_Low_30 is always set when Power_Low is, so the
-				// step is 1 to 4, and each divides 120, so the exact-equality reset is always
-				// reached.
+				// the count resets at 120. The step is 1 to 4 and changes as the level crosses a
+				// threshold, so the count can step over 120: it resets at 120 or more.
 				if(Power_Low==1)
 				{
 				if(Power_Low_30==1){Power_Blink=Power_Blink+1;}
@@ -331,7 +330,7 @@ void Show_Layers()	//Affichage des différents éléments
 				{
 				VsGraph.VsSpriteAlphaChannel(Data[12],(150),(275-squared_y));
 				}
-				if(Power_Blink==120)
+				if(Power_Blink>=120)
 				{
 				Power_Blink=0;
 				}

@@ -142,6 +142,7 @@ namespace vspainter
                                     // the painter screen so the result shows at once.
                                     VsGraph.VsBufferFlipX();
                                     WriteToPainterScreen();
+                                    SaveChange = 1;
                                 }
                                 Axis_Windows_jump = 1;
                             }
@@ -168,6 +169,7 @@ namespace vspainter
                                         }
                                     }
                                     WriteToPainterScreen();
+                                    SaveChange = 1;
                                 }
                                 Axis_Windows_jump = 1;
                             }
@@ -539,6 +541,7 @@ namespace vspainter
                                 // leaves the picture as it was, because the tiles were copied from
                                 // the buffer and the points alone were changed.
                                 WriteToPainterScreen();
+                                SaveChange = 1;
 
                                 ddloop = false;
                             }

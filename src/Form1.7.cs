@@ -374,6 +374,7 @@ namespace vspainter
 						if ((i_exit==0) && (mx>=x1) && (mx<=x2) && (my>=y1) && (my<=y2) && (mouseoff==true))
 						{
 							WriteToPainterScreen();
+							SaveChange=1;
 							b=false;
 						}
 					
@@ -424,6 +425,7 @@ namespace vspainter
 						if ((i_exit==0) && (mx>=x1) && (mx<=x2) && (my>=y1) && (my<=y2) && (mouseoff==true))
 						{
 							WriteToPainterScreen();
+							SaveChange=1;
 							b=false;
 						}
 					
@@ -482,6 +484,7 @@ namespace vspainter
 						if ((i_exit==0) && (mx>=x1) && (mx<=x2) && (my>=y1) && (my<=y2) && (mouseoff==true))
 						{
 							WriteToPainterScreen();
+							SaveChange=1;
 							b=false;
 						}
 					
@@ -534,6 +537,7 @@ namespace vspainter
 		{
 				bool Exit_rotate=false;
 				int NRotate=0;
+				rotateJ=0;
 
 				/* screensave memory */
 				mx=-1; my=-2;

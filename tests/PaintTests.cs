@@ -231,5 +231,33 @@ namespace vspainter.Tests
 			Assert.True(Reddish(page[260 * 240 + 120]), "red below");
 			Assert.True(Bluish(page[60 * 240 + 120]), "blue on top");
 		}
+
+		[Fact]
+		public void ASecondImportLandsAsTheTurningScreenShows()
+		{
+			Painter.Clean();
+			var p = new Painter();
+			string file = TwoColourJpeg(640, 480);
+			ushort[] page = null;
+			p.Run(p.Tap(163, 294), p.Accept(file), Painter.Wait,
+				p.Tap(95, 25), p.Tap(95, 25), p.Tap(95, 25), p.Tap(195, 25),	// 270°
+				p.Tap(163, 294), p.Accept(file), Painter.Wait, p.Tap(195, 25), (Action)(() => page = Painter.Screen()));	// 0°
+			Assert.True(Reddish(page[90 * 240 + 60]), "red on the left");
+			Assert.True(Bluish(page[90 * 240 + 180]), "blue on the right");
+		}
+
+		[Fact]
+		public void PagesChangedOnlyByACommandAreKept()
+		{
+			Painter.Clean();
+			var p = new Painter();
+			string file = TwoColourJpeg(320, 240);
+			p.Run(p.Tap(202, 10), p.Tap(186, 291), p.Tap(90, 188),	// fill red, Yes
+				p.Tap(228, 300),	// a new page: the filled one is written
+				p.Tap(163, 294), p.Accept(file), Painter.Wait, p.Tap(195, 25));	// import, then Exit writes it
+			Assert.Equal(Painter.Red, Painter.PageFile(1)[150 * 240 + 100]);
+			ushort[] second = Painter.PageFile(2);
+			Assert.True(Reddish(second[90 * 240 + 60]) && Bluish(second[90 * 240 + 180]));
+		}
 	}
 }

@@ -86,6 +86,7 @@ namespace vspainter.Tests
 			Assert.True(Painter.R(redder) > Painter.R(grey));
 			Assert.True((redder & 31) <= (grey & 31));
 			Assert.True(Painter.R(darker) < Painter.R(redder) && (darker & 31) < (grey & 31));
+			Assert.Equal(darker, Painter.PageFile(1)[50000]);	// kept at Exit with no stroke drawn
 		}
 
 		[Fact]

@@ -102,14 +102,21 @@ namespace vspainter.Tests
 			Assert.True(Painter.Any(Painter.PageFile(1), 85, 150, 100, 175, Painter.Changed));
 		}
 
-		[Fact]
-		public void LowBatteryRaisesTheMarksBelowEachLevel()
+		/// <summary>A power-supply folder with one battery at 15%, named by VSP_POWER_SUPPLY.</summary>
+		static string Battery15()
 		{
 			string dir = Path.Combine(Path.GetTempPath(), "vspainter-power");
 			Directory.CreateDirectory(Path.Combine(dir, "BAT0"));
 			File.WriteAllText(Path.Combine(dir, "BAT0", "type"), "Battery\n");
 			File.WriteAllText(Path.Combine(dir, "BAT0", "capacity"), "15\n");
 			Environment.SetEnvironmentVariable("VSP_POWER_SUPPLY", dir);
+			return dir;
+		}
+
+		[Fact]
+		public void LowBatteryRaisesTheMarksBelowEachLevel()
+		{
+			string dir = Battery15();
 			try
 			{
 				var p = new Painter();
@@ -119,6 +126,25 @@ namespace vspainter.Tests
 				Directory.Delete(Path.Combine(dir, "BAT0"), true);	// no battery: unknown, no mark
 				p.Call("Check_Power");
 				Assert.Equal(0, p.Get<int>("Power_Low") + p.Get<int>("Power_Low_30") + p.Get<int>("Power_Low_20"));
+			}
+			finally
+			{
+				Environment.SetEnvironmentVariable("VSP_POWER_SUPPLY", null);
+			}
+		}
+
+		[Fact]
+		public void TheLowBatteryMarkBlinksOnWhenTheCountStepsOver120()
+		{
+			Battery15();
+			try
+			{
+				Painter.Clean();
+				var p = new Painter();
+				int count = 0;
+				p.Run((Action)(() => { p.Call("Check_Power"); p.Set("Power_Blink", 119); }),	// odd, and the step is 2
+					Painter.Wait, Painter.Wait, (Action)(() => count = p.Get<int>("Power_Blink")));
+				Assert.InRange(count, 0, 119);
 			}
 			finally
 			{
