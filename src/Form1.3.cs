@@ -873,7 +873,8 @@ namespace vspainter
 
         /// <summary>
         /// Free space is read before the save. When it is under 2048000 bytes, the notice is shown,
-        /// the page file just written is deleted, and error1 is set to 0. Otherwise error1 is 1.
+        /// the page file just written (if SavePage wrote one) is deleted, and error1 is set to 0.
+        /// Otherwise error1 is 1.
         /// </summary>
         private void SavePage2()
         {
@@ -890,7 +891,8 @@ namespace vspainter
             {
                 error1 = 0;
                 this.showdialogue_memory();
-                File.Delete(chm + npage);
+                if (SaveChange == 1)
+                    File.Delete(chm + npage);
             }
         }
 

@@ -76,7 +76,7 @@ Brush[15]=VsGraph.VsLoadData(chm + "alldata.vsd",VsGraph.VsGetTabVsd(114),114);	
 Brush[16]=VsGraph.VsLoadData(chm + "alldata.vsd",VsGraph.VsGetTabVsd(113),113);			//HUGE STAMP
 Brush[17]=VsGraph.VsLoadData(chm + "alldata.vsd",VsGraph.VsGetTabVsd(111),111);			//LINE
 Brush[18]=VsGraph.VsLoadData(chm + "alldata.vsd",VsGraph.VsGetTabVsd(110),110);			//RECTANGLE FILL
-Brush[19]=VsGraph.VsLoadData(chm + "alldata.vsd",VsGraph.VsGetTabVsd(109),119);			//RECTANGLE
+Brush[19]=VsGraph.VsLoadData(chm + "alldata.vsd",VsGraph.VsGetTabVsd(109),109);			//RECTANGLE
 Brush[20]=VsGraph.VsLoadData(chm + "alldata.vsd",VsGraph.VsGetTabVsd(108),108);			//CIRCLE FILL
 Brush[21]=VsGraph.VsLoadData(chm + "alldata.vsd",VsGraph.VsGetTabVsd(107),107);			//CIRCLE
 Brush[22]=VsGraph.VsLoadData(chm + "alldata.vsd",VsGraph.VsGetTabVsd(106),106);			//SPIDER
@@ -212,7 +212,8 @@ GData[31]=VsGraph.VsLoadData(chm + "data\\g30.dat",0,-1);		//Arthur background
 GData[32]=VsGraph.VsLoadData(chm + "data\\rotation.dat",0,-1);	//rotation background
 
 
-// 63 buffers of 2450 bytes each, allocated once here and reused.
+// 63 buffers of 2450 bytes each, allocated once here. The warp editor frees each before it cuts
+// its tile into that slot.
 for (c=0;c<63;c++)
 {
 DistSpr[c]=VsGraph.VsAllocData(2400+50); 
@@ -764,6 +765,7 @@ if (sfdm=="")
 
   		           VsGraph.VsSaveJpeg(saveFileDialog1.FileName, Savej[1], 95);
 					VsGraph.VsFreeData(Savej[1]);  
+					VsGraph.VsFreeData(Savej[0]);
 				  }
 		 	  }
 		 	 }
@@ -1601,22 +1603,21 @@ if ((Zoom_Windows_jump!=1) && (Axis_Windows_jump!=1) && (W3_Windows_jump!=1) && 
 		if (Axis_SX==true)
 		 {
 			CAxis1 = Axis_X-((Zoom_XF+smx/Zoom_Factor) - Axis_X);
-			// The mirrored copies use mx2/my2 for the end point, not mx/my.
-			CAxis2 = Axis_X-((Zoom_XF+mx2/Zoom_Factor) - Axis_X);
-		 line (CAxis1, Zoom_YF+smy/Zoom_Factor, CAxis2, Zoom_YF+my2/Zoom_Factor,0);
+			CAxis2 = Axis_X-((Zoom_XF+mx/Zoom_Factor) - Axis_X);
+		 line (CAxis1, Zoom_YF+smy/Zoom_Factor, CAxis2, Zoom_YF+my/Zoom_Factor,0);
     	 }
 		if (Axis_SY==true)
 		 {
 			CAxis1 = Axis_Y-((Zoom_YF+smy/Zoom_Factor) - Axis_Y);
-			CAxis2 = Axis_Y-((Zoom_YF+my2/Zoom_Factor) - Axis_Y);
-		 line (Zoom_XF+smx/Zoom_Factor, CAxis1, Zoom_XF+mx2/Zoom_Factor, CAxis2,0);
+			CAxis2 = Axis_Y-((Zoom_YF+my/Zoom_Factor) - Axis_Y);
+		 line (Zoom_XF+smx/Zoom_Factor, CAxis1, Zoom_XF+mx/Zoom_Factor, CAxis2,0);
     	 }
 		if ((Axis_SX==true) && (Axis_SY==true))
 		 {
 			CAxis1 = Axis_X-((Zoom_XF+smx/Zoom_Factor) - Axis_X);
-			CAxis2 = Axis_X-((Zoom_XF+mx2/Zoom_Factor) - Axis_X);
+			CAxis2 = Axis_X-((Zoom_XF+mx/Zoom_Factor) - Axis_X);
 			CAxis3 = Axis_Y-((Zoom_YF+smy/Zoom_Factor) - Axis_Y);
-			CAxis4 = Axis_Y-((Zoom_YF+my2/Zoom_Factor) - Axis_Y);
+			CAxis4 = Axis_Y-((Zoom_YF+my/Zoom_Factor) - Axis_Y);
 		 line (CAxis1, CAxis3, CAxis2, CAxis4,0);
     	 }
 	}

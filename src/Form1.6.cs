@@ -437,6 +437,7 @@ namespace vspainter
                     for (int indld1 = 0; indld1 < 8; indld1++)
                         for (int indld2 = 0; indld2 < 8; indld2++)
                         {
+                            VsGraph.VsFreeData(DistSpr[dd_z]);
                             DistSpr[dd_z] = VsGraph.VsGetSprite(indld2 * 30, indld1 * 40, 30 + indld2 * 30, 40 + indld1 * 40);
                             dd_z += 1;
                         }

@@ -365,11 +365,11 @@ namespace vspainter
 					VsGraph.VsRawToBuffer(Data[0]);
 					
 					// 31 is neutral. Values from 32 to 63 brighten by 0..31, and values from 0 to
-					// 31 darken by 32 down to 1, so 31 darkens by 1 step.
+					// 30 darken by 32 down to 2.
 					if (val>31) {VsGraph.VsScreenBrightness(val-32);}
-					if (val<32) {VsGraph.VsScreenDarkness(32-val);}
+					if (val<31) {VsGraph.VsScreenDarkness(32-val);}
 
-					x1=202;y1=250-squared_y;x2=239;y2=319-squared_y;
+					x1=202;y1=290-squared_y;x2=239;y2=319-squared_y;
 					Check_Zone(x1,y1,x2,y2);
 						if ((i_exit==0) && (mx>=x1) && (mx<=x2) && (my>=y1) && (my<=y2) && (mouseoff==true))
 						{
@@ -416,11 +416,11 @@ namespace vspainter
 					VsGraph.VsRawToBuffer(Data[0]);
 					
 					// The contrast change is (val-32)*8, which runs from -256 at 0 to +248 at 63.
-					// At 31 it is -8.
+					// At 31 nothing changes.
 					if (val>31) {VsGraph.VsScreenConstrastAdd((val-32)*8);}
-					if (val<32) {VsGraph.VsScreenConstrastAdd(-((32-val)*8));}
+					if (val<31) {VsGraph.VsScreenConstrastAdd(-((32-val)*8));}
 
-					x1=202;y1=250-squared_y;x2=239;y2=319-squared_y;
+					x1=202;y1=290-squared_y;x2=239;y2=319-squared_y;
 					Check_Zone(x1,y1,x2,y2);
 						if ((i_exit==0) && (mx>=x1) && (mx<=x2) && (my>=y1) && (my<=y2) && (mouseoff==true))
 						{
@@ -473,11 +473,11 @@ namespace vspainter
 					VsGraph.VsRawToBuffer(Data[0]);
 
 					if (RGB1>31) {VsGraph.VsScreenBrightnessRGB(RGB1-32,0,0);}
-					if (RGB1<32) {VsGraph.VsScreenDarknessRGB(32-RGB1,0,0);}
+					if (RGB1<31) {VsGraph.VsScreenDarknessRGB(32-RGB1,0,0);}
 					if (RGB2>31) {VsGraph.VsScreenBrightnessRGB(0,RGB2-32,0);}
-					if (RGB2<32) {VsGraph.VsScreenDarknessRGB(0,32-RGB2,0);}
+					if (RGB2<31) {VsGraph.VsScreenDarknessRGB(0,32-RGB2,0);}
 					if (RGB3>31) {VsGraph.VsScreenBrightnessRGB(0,0,RGB3-32);}
-					if (RGB3<32) {VsGraph.VsScreenDarknessRGB(0,0,32-RGB3);}
+					if (RGB3<31) {VsGraph.VsScreenDarknessRGB(0,0,32-RGB3);}
 
 					x1=202;y1=290-squared_y;x2=239;y2=319-squared_y;
 					Check_Zone(x1,y1,x2,y2);

@@ -490,16 +490,15 @@ namespace vspainter
 		}
 
 		/// <summary>
-		/// Coordinates are clamped before writing a single pixel in the page colour. The upper
-		/// checks use &gt; rather than &gt;=, so an x of exactly 240 or a y of exactly 320 passes
-		/// through unchanged.
+		/// Coordinates are clamped to the 240x320 page before writing a single pixel in the page
+		/// colour.
 		/// </summary>
 		public void EraseX(int xx, int yy)
 		{
 			if ((xx<0)) xx=0;
 			if ((yy<0)) yy=0;
-			if ((xx>240)) xx=239;
-			if ((yy>320)) yy=319;
+			if ((xx>239)) xx=239;
+			if ((yy>319)) yy=319;
 			int color=PageColor;
 			VsGraph.VsPutPixel(xx,yy,color);
 		}

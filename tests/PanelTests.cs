@@ -76,16 +76,20 @@ namespace vspainter.Tests
 		{
 			Painter.Clean();
 			var p = new Painter();
-			ushort grey = 0, contrastCancelled = 0, redder = 0, darker = 0;
+			ushort grey = 0, contrastCancelled = 0, redder = 0, darker = 0, reset = 0;
 			p.Run(p.Tap(203, 25), p.Tap(186, 291), p.Tap(90, 188), (Action)(() => grey = p.Page()[50000]),
 				p.Tap(10, 233),
 				p.Tap(25, 110), p.Tap(80, 290), p.Tap(178, 310), (Action)(() => contrastCancelled = p.Page()[50000]),
 				p.Tap(25, 128), p.Tap(80, 240), p.Tap(220, 300), (Action)(() => redder = p.Page()[50000]),
-				p.Tap(25, 94), p.Tap(40, 290), p.Tap(220, 260), (Action)(() => darker = p.Page()[50000]));
+				p.Tap(25, 94), p.Tap(40, 290), p.Tap(220, 300), (Action)(() => darker = p.Page()[50000]),
+				p.Tap(25, 94), p.Tap(40, 290), p.Tap(220, 265), p.Tap(178, 310),	// brightness: reset, cancel
+				p.Tap(25, 110), p.Tap(40, 290), p.Tap(220, 265), p.Tap(178, 310),	// contrast: reset, cancel
+				(Action)(() => reset = p.Page()[50000]));
 			Assert.Equal(grey, contrastCancelled);
 			Assert.True(Painter.R(redder) > Painter.R(grey));
 			Assert.True((redder & 31) <= (grey & 31));
 			Assert.True(Painter.R(darker) < Painter.R(redder) && (darker & 31) < (grey & 31));
+			Assert.Equal(darker, reset);	// the reset buttons only reset the sliders
 			Assert.Equal(darker, Painter.PageFile(1)[50000]);	// kept at Exit with no stroke drawn
 		}
 

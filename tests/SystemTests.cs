@@ -162,10 +162,14 @@ namespace vspainter.Tests
 			{
 				Painter.Clean();
 				var p = new Painter();
-				bool dropped = false;
-				p.Run((Action)(() => p.Set("chm", small + "/")), p.Stroke(40, 100, 100, 100),
+				bool kept = false, dropped = false;
+				string page1 = Path.Combine(small, "page1.dat");
+				p.Run((Action)(() => p.Set("chm", small + "/")), (Action)(() => File.WriteAllBytes(page1, new byte[153604])),
+					p.Tap(228, 300), p.Tap(115, 234),	// only viewed: the page saved before stays
+					(Action)(() => kept = File.Exists(page1)), p.Stroke(40, 100, 100, 100),
 					p.Tap(228, 300), p.Tap(115, 234),	// next page; the notice's OK
-					(Action)(() => dropped = !File.Exists(Path.Combine(small, "page1.dat")) && p.Get<int>("TotalPage") == 1));
+					(Action)(() => dropped = !File.Exists(page1) && p.Get<int>("TotalPage") == 1));
+				Assert.True(kept);
 				Assert.True(dropped);
 				Assert.Equal(1, p.Get<int>("CurrentPage"));
 			}
