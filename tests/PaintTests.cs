@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
@@ -202,6 +203,19 @@ namespace vspainter.Tests
 			return file;
 		}
 
+		/// <summary>Import: the open dialog, then the turning screen turned a quarter at a time, and done.</summary>
+		static Action[] Import(Painter p, string file, int quarterTurns)
+		{
+			var steps = new List<Action>();
+			steps.AddRange(p.Tap(163, 294));
+			steps.Add(p.Accept(file));
+			steps.Add(Painter.Wait);
+			for (int i = 0; i < quarterTurns; i++)
+				steps.AddRange(p.Tap(95, 25));
+			steps.AddRange(p.Tap(195, 25));
+			return steps.ToArray();
+		}
+
 		static bool Reddish(ushort px) { return Painter.R(px) > 25 && (px & 31) < 6; }
 
 		static bool Bluish(ushort px) { return Painter.R(px) < 6 && (px & 31) > 25; }
@@ -213,8 +227,7 @@ namespace vspainter.Tests
 			var p = new Painter();
 			string file = TwoColourJpeg(320, 240);
 			ushort[] page = null;
-			p.Run(p.Tap(163, 294), p.Accept(file), Painter.Wait,
-				p.Tap(95, 25), p.Tap(195, 25), (Action)(() => page = Painter.Screen()));	// turn once (90°), done
+			p.Run(Import(p, file, 1), (Action)(() => page = Painter.Screen()));	// 90°
 			Assert.True(Reddish(page[60 * 240 + 120]), "red on top");
 			Assert.True(Bluish(page[260 * 240 + 120]), "blue below");
 		}
@@ -226,8 +239,7 @@ namespace vspainter.Tests
 			var p = new Painter();
 			string file = TwoColourJpeg(640, 480);
 			ushort[] page = null;
-			p.Run(p.Tap(163, 294), p.Accept(file), Painter.Wait,
-				p.Tap(95, 25), p.Tap(95, 25), p.Tap(95, 25), p.Tap(195, 25), (Action)(() => page = Painter.Screen()));
+			p.Run(Import(p, file, 3), (Action)(() => page = Painter.Screen()));	// 270°
 			Assert.True(Reddish(page[260 * 240 + 120]), "red below");
 			Assert.True(Bluish(page[60 * 240 + 120]), "blue on top");
 		}
@@ -239,9 +251,7 @@ namespace vspainter.Tests
 			var p = new Painter();
 			string file = TwoColourJpeg(640, 480);
 			ushort[] page = null;
-			p.Run(p.Tap(163, 294), p.Accept(file), Painter.Wait,
-				p.Tap(95, 25), p.Tap(95, 25), p.Tap(95, 25), p.Tap(195, 25),	// 270°
-				p.Tap(163, 294), p.Accept(file), Painter.Wait, p.Tap(195, 25), (Action)(() => page = Painter.Screen()));	// 0°
+			p.Run(Import(p, file, 3), Import(p, file, 0), (Action)(() => page = Painter.Screen()));	// 270°, then 0°
 			Assert.True(Reddish(page[90 * 240 + 60]), "red on the left");
 			Assert.True(Bluish(page[90 * 240 + 180]), "blue on the right");
 		}
@@ -254,7 +264,7 @@ namespace vspainter.Tests
 			string file = TwoColourJpeg(320, 240);
 			p.Run(p.Tap(202, 10), p.Tap(186, 291), p.Tap(90, 188),	// fill red, Yes
 				p.Tap(228, 300),	// a new page: the filled one is written
-				p.Tap(163, 294), p.Accept(file), Painter.Wait, p.Tap(195, 25));	// import, then Exit writes it
+				Import(p, file, 0));	// then Exit writes it
 			Assert.Equal(Painter.Red, Painter.PageFile(1)[150 * 240 + 100]);
 			ushort[] second = Painter.PageFile(2);
 			Assert.True(Reddish(second[90 * 240 + 60]) && Bluish(second[90 * 240 + 180]));
