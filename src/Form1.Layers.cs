@@ -451,7 +451,7 @@ void Check_Power()
 		chm=fn;
 		VsGraph.VsLoadVsd(chm+"alldata.vsd");
 
-		// notepad() runs the main loop. When it returns, the display is closed and the application
+		// MainLoop() runs until Exit is tapped. When it returns, the display is closed and the application
 		// exits, so Form1_Load does not return to normal form use.
 		if(soft_Loaded==0)
 		{
@@ -459,7 +459,7 @@ void Check_Power()
 		this.Focus();
 		vbuf = VsGraph.GetBuffer();
 
-		notepad();
+		MainLoop();
 
 		}
 		VsGraph.VsCloseDisplay();

@@ -15,7 +15,7 @@ namespace vspainter
 /// by tapping the exit zone. On leaving it saves the current page and page info and frees the
 /// loaded data.
 /// </summary>
-private  void  notepad ()
+private  void  MainLoop ()
 {
 int  c;
 bool  hy = true;
