@@ -95,20 +95,20 @@ void Show_Layers()	//Affichage des différents éléments
 	{VsGraph.VsSpriteAlphaChannelTransparent(GData[10],(148),(303-squared_y),128);}
 	else
 	{VsGraph.VsSpriteAlphaChannel(GData[10],(148),(303-squared_y));
-		if(wover1==true)
+		if(exportover==true)
 		{
 		VsGraph.VsSpriteAlphaLightning(GData[10],(148),(303-squared_y));
 		}}
 
 
 	VsGraph.VsSpriteAlphaChannel(Brush[82],(178),(285-squared_y)); // undo rouge
-		if(wover2==true)
+		if(fillover==true)
 		{
 		VsGraph.VsSpriteAlphaLightning(Brush[82],(178),285-squared_y);
 		}
 
 	VsGraph.VsSpriteAlphaChannel(Brush[81],(196),(285-squared_y)); // changement undo néant
-		if(wover3==true)
+		if(helpover==true)
 		{
 		VsGraph.VsSpriteAlphaLightning(Brush[81],(196),(285-squared_y));
 		}
@@ -117,7 +117,7 @@ void Show_Layers()	//Affichage des différents éléments
 	if(active_send_internet==1)
 	{
 	VsGraph.VsSpriteAlphaChannel(Brush[79],178,301-squared_y); // envoi internet
-		if(wover4==true)
+		if(sendover==true)
 		{
 		VsGraph.VsSpriteAlphaLightning(Brush[79],178,301-squared_y);
 		}
@@ -127,7 +127,7 @@ void Show_Layers()	//Affichage des différents éléments
 	if(loadjpeg==true)
 	{
 	VsGraph.VsSpriteAlphaChannel(GData[9],(148),(287-squared_y)); // load jpeg
-		if(wover5==true)
+		if(importover==true)
 		{
 		VsGraph.VsSpriteAlphaLightning(GData[9],(148),(287-squared_y));
 		}

@@ -721,11 +721,11 @@ if (sfdm=="")
 	if (!mousemove)
 	 		{
 			mxz=mx;  myz=my;    
-		if ((mouseoff) && (!wover1))
+		if ((mouseoff) && (!exportover))
 			{mx=-1; my=-1;}
 		 	if ((mx>=x1) && (mx<=x2) && (my>=y1) && (my<=y2))
 		 	 {
-		 	 wover1=true;
+		 	 exportover=true;
 		 	 if (mouseoff)
 		 	  {
 		 	  	if (SoftLanguage==0)
@@ -771,7 +771,7 @@ if (sfdm=="")
 		 	 }
 		 	 	else
 		 	 	{
-		 	 	wover1=false;
+		 	 	exportover=false;
 		 	 	delpageonetime=0;
 		 	 	}
 			mx=mxz;  my=myz;	
@@ -784,11 +784,11 @@ if (sfdm=="")
 			if (!mousemove)
 			{
  			mxz=mx;  myz=my;   
-			if ((mouseoff) && (!wover2))
+			if ((mouseoff) && (!fillover))
 			{mx=-1; my=-1;}
 		 	if ((mx>=x1) && (mx<=x2) && (my>=y1) && (my<=y2))
 			 	{
-			 	wover2=true;
+			 	fillover=true;
 			 	if (mouseoff)
 			 	  {
 			 		showdialogue(0);
@@ -803,7 +803,7 @@ if (sfdm=="")
 			 	 }
 		 	 	else
 		 	 	{
-		 	 	wover2=false;
+		 	 	fillover=false;
 		 	 	delpageonetime=0;
 		 	 	}
 			mx=mxz;  my=myz;	
@@ -815,11 +815,11 @@ x1=196; y1=285-squared_y; x2=212; y2=297-squared_y;	//trash key
 			if (!mousemove)
 			{
  			mxz=mx;  myz=my;   
-			if ((mouseoff) && (!wover3))
+			if ((mouseoff) && (!helpover))
 			{mx=-1; my=-1;}
 		 	if ((mx>=x1) && (mx<=x2) && (my>=y1) && (my<=y2))
 			 	{
-			 	wover3=true;
+			 	helpover=true;
 			 	 if (mouseoff)
 			 	  {
 			 	  showdialogue(2);
@@ -831,7 +831,7 @@ x1=196; y1=285-squared_y; x2=212; y2=297-squared_y;	//trash key
 			 	 }
 		 	 	else
 		 	 	{
-		 	 	wover3=false;
+		 	 	helpover=false;
 		 	 	delpageonetime=0;
 		 	 	}
 			mx=mxz;  my=myz;	
@@ -875,11 +875,11 @@ x1=178; y1=301-squared_y; x2=194; y2=313-squared_y;	//w4 windows key
 			if (!mousemove)
 			{
  			mxz=mx;  myz=my; 
-			if ((mouseoff) && (!wover4))
+			if ((mouseoff) && (!sendover))
 			{mx=-1; my=-1;}
 		 	if ((mx>=x1) && (mx<=x2) && (my>=y1) && (my<=y2))
 			 	{
-			 	wover4=true;
+			 	sendover=true;
 			 	if (mouseoff)
 			 	  {
 					showdialogue_delete();
@@ -891,7 +891,7 @@ x1=178; y1=301-squared_y; x2=194; y2=313-squared_y;	//w4 windows key
 			 	 }
 		 	 	else
 		 	 	{
-		 	 	wover4=false;
+		 	 	sendover=false;
 		 	 	delpageonetime=0;
 		 	 	}
 			mx=mxz;  my=myz;	
@@ -905,11 +905,11 @@ x1=149; y1=288-squared_y; x2=177; y2=300-squared_y;	//load jpeg
 			if (!mousemove)
 			{	//load JPEG key
  			mxz=mx;  myz=my;    
-		if ((mouseoff) && (!wover5))
+		if ((mouseoff) && (!importover))
 			{mx=-1; my=-1;}
 		 	if ((mx>=x1) && (mx<=x2) && (my>=y1) && (my<=y2))
 		 	 {
-		 	 wover5=true;
+		 	 importover=true;
 		 	 if (mouseoff)
 		 	  {
 		 	  	if (SoftLanguage==0)
@@ -964,7 +964,7 @@ x1=149; y1=288-squared_y; x2=177; y2=300-squared_y;	//load jpeg
 		 	 }
 		 	 	else
 		 	 	{
-		 	 	wover5=false;
+		 	 	importover=false;
 		 	 	delpageonetime=0;
 		 	 	}
 			mx=mxz;  my=myz;	

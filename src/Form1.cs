@@ -26,11 +26,11 @@ namespace vspainter
 		protected bool dropover=false;
 		protected bool fullscreenover=false;
 		protected bool toolover=false;
-		protected bool wover1=false;
-		protected bool wover2=false;
-		protected bool wover3=false;
-		protected bool wover4=false;
-		protected bool wover5=false;
+		protected bool exportover=false;
+		protected bool fillover=false;
+		protected bool helpover=false;
+		protected bool sendover=false;
+		protected bool importover=false;
 
 		protected bool fullscreen_mode=false;
 
