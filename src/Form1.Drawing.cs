@@ -652,20 +652,20 @@ namespace vspainter
             if (Zoom_Factor == 8) { zdv = 4; }
             // Higher zoom shrinks the written area. Zoom 1 writes 6x6, zoom 2 writes 4x4, and zoom
             // 4 or 8 writes 2x2.
-            for (int point23 = 1; point23 < (xi - 1 - zdv); point23++)
+            for (int px = 1; px < (xi - 1 - zdv); px++)
             {
-                for (int point34 = 1; point34 < (xi - 1 - zdv); point34++)
+                for (int py = 1; py < (xi - 1 - zdv); py++)
                 {
-                    sx = point23 + startx - xi / 2;
-                    sy = point34 + starty - xi / 2;
+                    sx = px + startx - xi / 2;
+                    sy = py + starty - xi / 2;
                     // The mask starts at offset 15360 and uses a row stride of 240. Each pixel is
                     // blurred at most once until the mask is cleared, so repeated passes of a
                     // stroke do not keep softening the same pixels.
                     if ((Mask[15360 + sx + sy * 240] == 0))
                     {
-                        r = FilterResult_R[point23 + point34 * xi] / 8;
-                        g = FilterResult_G[point23 + point34 * xi] / 4;
-                        b = FilterResult_B[point23 + point34 * xi] / 8;
+                        r = FilterResult_R[px + py * xi] / 8;
+                        g = FilterResult_G[px + py * xi] / 4;
+                        b = FilterResult_B[px + py * xi] / 8;
 
                         flag = b + g * 32 + r * 2048;
 
@@ -767,17 +767,17 @@ namespace vspainter
                     if (Zoom_Factor == 2) { zdv = 2; }
                     if (Zoom_Factor == 4) { zdv = 4; }
                     if (Zoom_Factor == 8) { zdv = 4; }
-                    for (int point23 = 1; point23 < (xi - 1 - zdv); point23++)
+                    for (int px = 1; px < (xi - 1 - zdv); px++)
                     {
-                        for (int point34 = 1; point34 < (xi - 1 - zdv); point34++)
+                        for (int py = 1; py < (xi - 1 - zdv); py++)
                         {
-                            sx = point23 + startx - xi / 2;
-                            sy = point34 + starty - xi / 2;
+                            sx = px + startx - xi / 2;
+                            sy = py + starty - xi / 2;
                             if ((Mask[15360 + sx + sy * 240] == 0))
                             {
-                                r = FilterResult_R[point23 + point34 * xi] / 8;
-                                g = FilterResult_G[point23 + point34 * xi] / 4;
-                                b = FilterResult_B[point23 + point34 * xi] / 8;
+                                r = FilterResult_R[px + py * xi] / 8;
+                                g = FilterResult_G[px + py * xi] / 4;
+                                b = FilterResult_B[px + py * xi] / 8;
 
                                 flag = b + g * 32 + r * 2048;
 
@@ -850,12 +850,12 @@ namespace vspainter
             if (Zoom_Factor == 8) { zdv = 4; }
             for (t = 1; t < (steps / brushd[1] + 1); t++)
             {
-                for (int point23 = 1; point23 < (xi - 1 - zdv); point23++)
+                for (int px = 1; px < (xi - 1 - zdv); px++)
                 {
-                    for (int point34 = 1; point34 < (xi - 1 - zdv); point34++)
+                    for (int py = 1; py < (xi - 1 - zdv); py++)
                     {
-                        int sx = point23 + startx - xi / 2;
-                        int sy = point34 + starty - xi / 2;
+                        int sx = px + startx - xi / 2;
+                        int sy = py + starty - xi / 2;
                         if ((sx < 0) || (sx > 239) || (sy < 0) || (sy > 319) || (Mask[15360 + sx + sy * 240] != 0))
                         {
                             continue;

@@ -391,11 +391,11 @@ void Debug_Memory()	//Test free memory diskfree vm memory alocated, free to allo
    	
 
 
-		uint Load = 0;
-	        uint Phisical = 0;
-	        uint Virtual = 0;
+		uint store_pages = 0;
+	        uint ram_pages = 0;
+	        uint page_size = 0;
 
-  		MemoryStatus.GetSystemMemoryDivision(ref Load, ref Phisical, ref Virtual);
+  		MemoryStatus.GetSystemMemoryDivision(ref store_pages, ref ram_pages, ref page_size);
 
 
   		MemoryStatus.GlobalMemoryStatus(memStatus);
