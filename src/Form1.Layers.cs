@@ -39,7 +39,6 @@ void Show_Layers()	//Affichage des différents éléments
 	int	b=0;
 	int	c=0;
 	int	e=0;
-	int	blueviolet; 
 
 
 	if(onfocus==true){VsGraph.VsSpriteAlphaChannel(Brush[83],0,130);}
@@ -139,17 +138,13 @@ void Show_Layers()	//Affichage des différents éléments
 
 
 
-	r=127; v=127; b=127;
-	// 16-bit 5-6-5 packing: red in the top 5 bits, green in the middle 6, blue in the low 5. Mid
-	// grey 127,127,127 gives 15 + 31*32 + 15*2048 = 31743.
-	blueviolet = b/8+v/4*32+r/8*2048;
 	
 	if(CurrentBrush==32) {VsGraph.VsSpriteAlphaChannel(Brush[77],(118+SpecialScroll),(185-squared_y));}
 
 
-	// Each palette index maps to a fixed RGB triple packed the same way. Red 255,0,0 gives 31*2048
-	// = 63488, and 0,173,245 gives 30 + 43*32 = 1406. Index 6 takes the colour picked from the
-	// canvas.
+	// Each palette index maps to a fixed RGB triple packed as 16-bit 5-6-5: red in the top 5 bits,
+	// green in the middle 6, blue in the low 5. Red 255,0,0 gives 31*2048 = 63488, and 0,173,245
+	// gives 30 + 43*32 = 1406. Index 6 takes the colour picked from the canvas.
 	switch(CurrentColor)	{
 	case 0:
 	r=0; v=0; b=0;

@@ -18,7 +18,6 @@ namespace vspainter
 private  void  MainLoop ()
 {
 int  c;
-bool  hy = true;
 // Clears all 191 hit-zone slots. The loop runs while t <= 190, so it fills indices 0 to 190 and
 // CheckZone arrays need at least 191 entries. Y is set to 1 and X to 0, which leaves each slot as
 // an empty zone until Check_Zone fills it.
@@ -32,8 +31,7 @@ CheckZoneY2[t]=1;
 t++;
 }
 
-VsInput    vsinput    = null; 
-        vsinput    = new VsInput(); 
+VsInput    vsinput    = new VsInput(); 
 
         vsinput.RegisterAllHardwareKeys(); 
 
@@ -495,9 +493,8 @@ if (fullscreen_mode)
 	 	if (((mx>=x1) && (mx<=x2) && (my>=y1) && (my<=y2)) || (w==1))
 		 	 {
 		 	 fullscreenover=true;
-		 	 // hy is always true, so this compares mouseoff with true. Key 193 or 196 also toggles
-		 	 // fullscreen, setting w to 1.
-		 	 if ((mouseoff==hy) || (w==1))
+		 	 // Key 193 or 196 also toggles fullscreen, setting w to 1.
+		 	 if ((mouseoff) || (w==1))
 		 	  {
 		 	 	if (!fullscreen_mode)
 		 	  	{		 		 	  		
@@ -531,7 +528,7 @@ if (!fullscreen_mode)
 		{mx=-1; my=-1;}
 	 	if ((mx>=x1) && (mx<=x2) && (my>=y1) && (my<=y2) || (w==1))
 		{nextover=true;
-			if ((mouseoff==hy) || (w==1))
+			if ((mouseoff) || (w==1))
 			 {
 			 // pagenextonetime counts frames while the stylus stays on the button, so only the
 			 // first frame turns the page. It is reset when the pointer leaves.
@@ -615,7 +612,7 @@ if (!fullscreen_mode)
 		 	if (((mx>=x1) && (mx<=x2) && (my>=y1) && (my<=y2)) || (w==1))
 			 	{
 			 	 prevover=true;
-			 	 if ((mouseoff==hy) || (w==1))
+			 	 if ((mouseoff) || (w==1))
 			 	  {
 					pageprevonetime++;
 					if (pageprevonetime==1)

@@ -21,8 +21,8 @@ namespace vspainter
                     if (!fullscreen_mode)
                     {
                         //<== Axis Activate
-                        x1 = (int)PPOS_Axis_Min_X; y1 = (int)PPOS_Axis_Min_Y - squared_y;
-                        x2 = (int)PPOS_Axis_Min_X + 32; y2 = (int)PPOS_Axis_Min_Y + 14 - squared_y;
+                        x1 = PPOS_Axis_Min_X; y1 = PPOS_Axis_Min_Y - squared_y;
+                        x2 = PPOS_Axis_Min_X + 32; y2 = PPOS_Axis_Min_Y + 14 - squared_y;
                         Check_Zone(x1, y1, x2, y2);
                         // Opening acts only on release (mouseoff), so a press held across frames
                         // toggles once; any touch inside still sets the jump flag so the panel
@@ -236,8 +236,8 @@ namespace vspainter
                     if (!fullscreen_mode)
                     {
                         //<== Stamps Activate
-                        x1 = (int)PPOS_Stamp_Min_X; y1 = (int)PPOS_Stamp_Min_Y - squared_y;
-                        x2 = (int)PPOS_Stamp_Min_X + 32; y2 = (int)PPOS_Stamp_Min_Y + 14 - squared_y;
+                        x1 = PPOS_Stamp_Min_X; y1 = PPOS_Stamp_Min_Y - squared_y;
+                        x2 = PPOS_Stamp_Min_X + 32; y2 = PPOS_Stamp_Min_Y + 14 - squared_y;
                         Check_Zone(x1, y1, x2, y2);
                         if ((i_exit == 0) && (mx >= x1 && mx <= x2 && my >= y1 && my <= y2))
                         {
@@ -405,8 +405,8 @@ namespace vspainter
             int ld = 0, ld2 = 0;
 
             //<== Enable Settings Windows
-            x1 = (int)PPOS_Dist_Min_X; y1 = (int)PPOS_Dist_Min_Y - squared_y;
-            x2 = (int)PPOS_Dist_Min_X + 32; y2 = (int)PPOS_Dist_Min_Y + 14 - squared_y;
+            x1 = PPOS_Dist_Min_X; y1 = PPOS_Dist_Min_Y - squared_y;
+            x2 = PPOS_Dist_Min_X + 32; y2 = PPOS_Dist_Min_Y + 14 - squared_y;
             Check_Zone(x1, y1, x2, y2);
             // The grid-warp editor opens its own loop and keeps control until Save or Exit is
             // released. While it runs, the normal draw loop and the other panels are not serviced.
@@ -460,7 +460,7 @@ namespace vspainter
                         for (int indld1 = 0; indld1 <= 7; indld1++)
                             for (int indld2 = 0; indld2 <= 7; indld2++)
                             {
-                                Rect4point((int)dd_x[indld2 + indld1 * 9], (int)dd_y[indld2 + indld1 * 9], (int)dd_x[1 + indld2 + indld1 * 9], (int)dd_y[1 + indld2 + indld1 * 9], (int)dd_x[9 + indld2 + indld1 * 9], (int)dd_y[9 + indld2 + indld1 * 9], (int)dd_x[10 + indld2 + indld1 * 9], (int)dd_y[10 + indld2 + indld1 * 9]);
+                                Rect4point(dd_x[indld2 + indld1 * 9], dd_y[indld2 + indld1 * 9], dd_x[1 + indld2 + indld1 * 9], dd_y[1 + indld2 + indld1 * 9], dd_x[9 + indld2 + indld1 * 9], dd_y[9 + indld2 + indld1 * 9], dd_x[10 + indld2 + indld1 * 9], dd_y[10 + indld2 + indld1 * 9]);
                                 dd_z += 1;
                             }
                         //-->
@@ -473,8 +473,8 @@ namespace vspainter
                         for (int indld1 = 0; indld1 <= 6; indld1++)
                             for (int indld2 = 0; indld2 <= 6; indld2++)
                             {
-                                x1 = (int)dd_x[10 + indld2 + indld1 * 9] - 4; y1 = (int)dd_y[10 + indld2 + indld1 * 9] - 4;
-                                x2 = (int)dd_x[10 + indld2 + indld1 * 9] + 4; y2 = (int)dd_y[10 + indld2 + indld1 * 9] + 4;
+                                x1 = dd_x[10 + indld2 + indld1 * 9] - 4; y1 = dd_y[10 + indld2 + indld1 * 9] - 4;
+                                x2 = dd_x[10 + indld2 + indld1 * 9] + 4; y2 = dd_y[10 + indld2 + indld1 * 9] + 4;
                                 Check_Zone(x1, y1, x2, y2);
                                 if (mouseoff)
                                 {
@@ -487,8 +487,8 @@ namespace vspainter
                                 // touch wins.
                                 if (ld2 == 1)
                                 {
-                                    dd_x[ld] = (int)mx;
-                                    dd_y[ld] = (int)my;
+                                    dd_x[ld] = mx;
+                                    dd_y[ld] = my;
                                 }
                                 if (ld2 == 0)
                                     if (mx >= x1 - 5 && mx <= x2 + 5 && my >= y1 - 5 && my <= y2 + 5)
@@ -513,8 +513,8 @@ namespace vspainter
 
                         if (ld2 == 1)
                         {
-                            dd_x[ld] = (int)mx;
-                            dd_y[ld] = (int)my;
+                            dd_x[ld] = mx;
+                            dd_y[ld] = my;
                         }
                         ld2 = 0;
 
@@ -535,7 +535,7 @@ namespace vspainter
                                         // outline call above. Each order must stay matched to its
                                         // own callee. DistSpr[dd_z] must keep the tile order used
                                         // when the tiles were cut.
-                                        VsGraph.VsSpriteDistorsion((int)dd_x[indld2 + indld1 * 9], (int)dd_y[indld2 + indld1 * 9], (int)dd_x[1 + indld2 + indld1 * 9], (int)dd_y[1 + indld2 + indld1 * 9], (int)dd_x[10 + indld2 + indld1 * 9], (int)dd_y[10 + indld2 + indld1 * 9], (int)dd_x[9 + indld2 + indld1 * 9], (int)dd_y[9 + indld2 + indld1 * 9], DistSpr[dd_z]);
+                                        VsGraph.VsSpriteDistorsion(dd_x[indld2 + indld1 * 9], dd_y[indld2 + indld1 * 9], dd_x[1 + indld2 + indld1 * 9], dd_y[1 + indld2 + indld1 * 9], dd_x[10 + indld2 + indld1 * 9], dd_y[10 + indld2 + indld1 * 9], dd_x[9 + indld2 + indld1 * 9], dd_y[9 + indld2 + indld1 * 9], DistSpr[dd_z]);
                                         dd_z += 1;
                                     }
                                 // The warped result reaches the visible picture only here. Exit
@@ -612,8 +612,8 @@ namespace vspainter
                     if (!fullscreen_mode)
                     {
                         //<== Enable Colors Settings Windows
-                        x1 = (int)PPOS_Pal_Min_X; y1 = (int)PPOS_Pal_Min_Y - squared_y;
-                        x2 = (int)PPOS_Pal_Min_X + 32; y2 = (int)PPOS_Pal_Min_Y + 14 - squared_y;
+                        x1 = PPOS_Pal_Min_X; y1 = PPOS_Pal_Min_Y - squared_y;
+                        x2 = PPOS_Pal_Min_X + 32; y2 = PPOS_Pal_Min_Y + 14 - squared_y;
                         Check_Zone(x1, y1, x2, y2);
                         if ((i_exit == 0) && (mx >= x1 && mx <= x2 && my >= y1 && my <= y2))
                         {
@@ -744,8 +744,8 @@ namespace vspainter
                     if (!fullscreen_mode)
                     {
                         //<== Enable Pixel Settings Windows
-                        x1 = (int)PPOS_Color_Min_X; y1 = (int)PPOS_Color_Min_Y - squared_y;
-                        x2 = (int)PPOS_Color_Min_X + 32; y2 = (int)PPOS_Color_Min_Y + 14 - squared_y;
+                        x1 = PPOS_Color_Min_X; y1 = PPOS_Color_Min_Y - squared_y;
+                        x2 = PPOS_Color_Min_X + 32; y2 = PPOS_Color_Min_Y + 14 - squared_y;
                         Check_Zone(x1, y1, x2, y2);
                         if ((i_exit == 0) && (mx >= x1 && mx <= x2 && my >= y1 && my <= y2))
                         {

@@ -429,8 +429,7 @@ namespace vspainter
 			// becomes the screen x. For example, a tap at (300,40) maps to mx=200, my=300.
 			if (Screen.PrimaryScreen.WorkingArea.Width>240){
 				if (Screen.PrimaryScreen.WorkingArea.Height<240){
-					int mx2=e.X;
-					my=mx2;
+					my=e.X;
 					mx=240-e.Y;
 				}
 			}
@@ -448,8 +447,7 @@ namespace vspainter
 			mousedown = true;
 			if (Screen.PrimaryScreen.WorkingArea.Width>240){
 				if (Screen.PrimaryScreen.WorkingArea.Height<240){
-					int mx2=e.X;
-					my=mx2;
+					my=e.X;
 					mx=240-e.Y;
 				}
 			}
@@ -466,8 +464,7 @@ namespace vspainter
 			mousedown = false;
 			if (Screen.PrimaryScreen.WorkingArea.Width>240){
 				if (Screen.PrimaryScreen.WorkingArea.Height<240){
-					int mx2=e.X;
-					my=mx2;
+					my=e.X;
 					mx=240-e.Y;
 				}
 			}
@@ -499,8 +496,7 @@ namespace vspainter
 			if ((yy<0)) yy=0;
 			if ((xx>239)) xx=239;
 			if ((yy>319)) yy=319;
-			int color=PageColor;
-			VsGraph.VsPutPixel(xx,yy,color);
+			VsGraph.VsPutPixel(xx,yy,PageColor);
 		}
 
 		/// <summary>
