@@ -201,7 +201,7 @@ namespace vspainter
 			if(s == null) return IntPtr.Zero;
 			int Size = s.Length;
 			uint localAllocSize = (uint)(2 * (1 + Size));
-			IntPtr hLocal = VsGraphInt.LocalAlloc(0, localAllocSize);
+			IntPtr hLocal = VsGraphInt.LocalAlloc(VsGraphInt.LMEM_FIXED, localAllocSize);
 			// A failed LocalAlloc throws rather than returning a null pointer.
 			if (hLocal == IntPtr.Zero) throw new OutOfMemoryException();
 			Marshal.Copy(s.ToCharArray(), 0, hLocal, s.Length);   // wstrcpy
