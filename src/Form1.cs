@@ -553,18 +553,6 @@ namespace vspainter
 			int xLeft=0;
 			int yBottom=0;
 			int yTop=0;
-			int xa=0;
-			int xb=0;
-			int ya=0;
-			int yb=0;
-			int xc=0;
-			int xd=0;
-			int yc=0;
-			int yd=0;
-			int xe=0;
-			int xf=0;
-			int ye=0;
-			int yf=0;
 			int outside=0;
 			if ((xCenter<-64)) outside=1;
 			if ((yCenter<-64)) outside=1;
@@ -589,36 +577,24 @@ namespace vspainter
 				py = (int) (Math.Sqrt(r2 - 1) + 0.5);
 				while (px < py) 
 				{
-					xa = xCenter + px;
-					xb = xCenter - px;
-					ya = yCenter + py;
-					yb = yCenter - py;
-					xc = xCenter + py;
-					xd = xCenter - py;
-					yc = yCenter + px;
-					yd = yCenter - px;
-					PutCircleSprite(xa,ya);
-					PutCircleSprite(xa,yb);
-					PutCircleSprite(xb,ya);
-					PutCircleSprite(xb,yb);
-					PutCircleSprite(xc,yc);
-					PutCircleSprite(xc,yd);
-					PutCircleSprite(xd,yc);
-					PutCircleSprite(xd,yd);
+					PutCircleSprite(xCenter + px, yCenter + py);
+					PutCircleSprite(xCenter + px, yCenter - py);
+					PutCircleSprite(xCenter - px, yCenter + py);
+					PutCircleSprite(xCenter - px, yCenter - py);
+					PutCircleSprite(xCenter + py, yCenter + px);
+					PutCircleSprite(xCenter + py, yCenter - px);
+					PutCircleSprite(xCenter - py, yCenter + px);
+					PutCircleSprite(xCenter - py, yCenter - px);
 					px++;
 					py = (int) (Math.Sqrt(r2 - px*px) + 0.5);
 				}
 				// When the octant ends exactly on the diagonal, those four points are drawn once
 				// here, because the loop stops before it reaches px==py.
 				if (px == py) {
-					xe = xCenter + px;
-					xf = xCenter - px;
-					ye = yCenter + py;
-					yf = yCenter - py;
-					PutCircleSprite(xe,ye);
-					PutCircleSprite(xe,yf);
-					PutCircleSprite(xf,ye);
-					PutCircleSprite(xf,yf);
+					PutCircleSprite(xCenter + px, yCenter + py);
+					PutCircleSprite(xCenter + px, yCenter - py);
+					PutCircleSprite(xCenter - px, yCenter + py);
+					PutCircleSprite(xCenter - px, yCenter - py);
 				}
 			}
 		}
