@@ -164,8 +164,7 @@ namespace vspainter
                                     {
                                         for (int xf = 0; xf < 240; xf++)
                                         {
-                                            int raw_uval = VsGraph.VsGetPixelFromSpriteRaw(Data[0], xf, yf);
-                                            VsGraph.VsPutPixel(xf, 319 - yf, raw_uval);
+                                            VsGraph.VsPutPixel(xf, 319 - yf, VsGraph.VsGetPixelFromSpriteRaw(Data[0], xf, yf));
                                         }
                                     }
                                     WriteToPainterScreen();
