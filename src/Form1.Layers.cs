@@ -446,8 +446,8 @@ void Check_Power()
 		chm=fn;
 		VsGraph.VsLoadVsd(chm+"alldata.vsd");
 
-		// MainLoop() runs until Exit is tapped. When it returns, the display is closed and the application
-		// exits, so Form1_Load does not return to normal form use.
+		// MainLoop() runs until Exit is tapped. When it returns, the display is closed and the
+		// application exits, so Form1_Load does not return to normal form use.
 		if(soft_Loaded==0)
 		{
 		VsGraph.VsOpenDisplay(this,1,120);
